@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TextLibrary;
 
 /// <summary>
 /// Colour-painting mini-game: the player picks a material from the menu, then clicks a piece to

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using TextLibrary;
 
 /// <summary>
 /// Memory sequence game. Its states run pre-enunciate, enunciate, reproduction, result. Each

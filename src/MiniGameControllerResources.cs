@@ -166,7 +166,7 @@ public class MiniGameControllerResources : MiniGameController
 
                                         if (gei != null)
                                         {
-                                            gei.ReactToSelection();
+                                            gei.ReactToSelection(false, 0f);
                                         }
                                     }
 

@@ -163,16 +163,16 @@ public class MiniGameControllerTangram : MiniGameController
                     cameraReference = new GameObject ("tangramCameraReference");
 
                     switch (screenProportionMode) {
-                    case ScreenProportionMode.SQUARE_NARROW_PILLARBOX:
+                    case GameController.SCREEN_PROPORTION_MODE_SN:
                     default:
                         cameraReference.transform.position = camFixedPositionSN;
                         break;
 
-                    case ScreenProportionMode.THIN_WIDE_TALL:
+                    case GameController.SCREEN_PROPORTION_MODE_TT:
                         cameraReference.transform.position = camFixedPositionTT;
                         break;
 
-                    case ScreenProportionMode.WIDE_PERFECT_MATCH:
+                    case GameController.SCREEN_PROPORTION_MODE_PM:
                         cameraReference.transform.position = camFixedPositionPM;
                         break;
                     }
