@@ -32,6 +32,14 @@ namespace UnityEngine
 
 		public int GetInstanceID() { return instanceId; }
 
+		// A copy of an asset that is not a GameObject (a texture, a material).
+		internal virtual Object Duplicate()
+		{
+			Object copy = (Object)MemberwiseClone();
+			copy.instanceId = nextInstanceId++;
+			return copy;
+		}
+
 		public static implicit operator bool(Object exists) { return !IsNull(exists); }
 
 		public static bool operator ==(Object x, Object y)
@@ -96,7 +104,7 @@ namespace UnityEngine
 			if(sourceObject == null && sourceComponent != null) sourceObject = sourceComponent.gameObject;
 			if(sourceObject == null)
 			{
-				Object copy = (Object)CloneValue(original, new Dictionary<object, object>());
+				Object copy = original.Duplicate();
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}

@@ -51,6 +51,8 @@ namespace UnityEngine
 			textures = new Dictionary<int, Texture>(source.textures);
 		}
 
+		internal override Object Duplicate() { return new Material(this); }
+
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
@@ -204,6 +206,13 @@ namespace UnityEngine
 
 		public override int width { get { return texWidth; } set { } }
 		public override int height { get { return texHeight; } set { } }
+
+		internal override Object Duplicate()
+		{
+			Texture2D copy = (Texture2D)base.Duplicate();
+			copy.pixels = (Color[])pixels.Clone();
+			return copy;
+		}
 
 		public Color GetPixel(int x, int y)
 		{
