@@ -180,7 +180,7 @@ public class StartScene
 		return model;
 	}
 
-	private static GameObject BalloonMenuModel()
+	public static GameObject BalloonMenuModel()
 	{
 		GameObject item = Model("BalloonMenuItem", typeof(AudioSource), typeof(BalloonMenuItem));
 		BalloonMenuItem menuItem = item.GetComponent<BalloonMenuItem>();
