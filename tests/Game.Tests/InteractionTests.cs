@@ -27,10 +27,10 @@ public class InteractionTests
 	}
 
 	// Ground, the scene's properties provider and an NPC ahead of the player's arrival point.
-	private static GameObject World(Action<InteractionController> configureNpc, params Type[] providerComponents)
+	private static GameObject World(Action<InteractionController> configureNpc, Action<GameObject> configureProvider = null, params Type[] providerComponents)
 	{
 		WorldScene.Ground(Vector3.zero, 40f, 40f);
-		WorldScene.Provider(null, providerComponents);
+		WorldScene.Provider(configureProvider, providerComponents);
 		return WorldScene.Live("Npc", npc =>
 		{
 			npc.tag = "InteractionController";
@@ -106,6 +106,177 @@ public class InteractionTests
 			ClickBalloon(host);
 			Assert.True(host.RunUntil(() => balloon.CurrentlyFinished() == true, 3f));
 			Assert.Null(BalloonText());
+		}
+	}
+
+	private static EventController StoryEvent(string name, int id, int startCode, int startId, int endCode, int endId, Action<EventController> configure = null)
+	{
+		return WorldScene.Live(name, o =>
+		{
+			o.tag = "EventController";
+			EventController story = o.GetComponent<EventController>();
+			story.eventId = id;
+			story.allowedWithScene = true;
+			story.subjectIndex = -1;
+			story.startTriggerCode = startCode;
+			story.startTriggerId = startId;
+			story.endTriggerCode = endCode;
+			story.endTriggerId = endId;
+			story.savesState = true;
+			if(configure != null) configure(story);
+		}, typeof(EventController)).GetComponent<EventController>();
+	}
+
+	[Fact]
+	public void StoryEventsRunOnTheirTriggersAndStayFinishedWhenTheSceneComesBack()
+	{
+		using(Host host = Begin(new Host()))
+		{
+			GameObject npc = null;
+			EventController greeting = null, opening = null, unlocking = null;
+			PlayerController player = host.EnterWorld(() =>
+			{
+				npc = World(interaction => interaction.idSetLockIndex = new int[] { 1 });
+				npc.GetComponent<InteractionController>().ids = new int[] { 10, 20 };
+				// Started once allowed with the scene, finished when the player stands on the ground.
+				greeting = StoryEvent("Greeting", 100, EventController.EVENT_TRIGGER_BEING_ALLOWED, -1, EventController.EVENT_TRIGGER_SUBJECT_ON_GROUND, -1);
+				// Started when the player stands on the ground, with its own camera; finished by dialogue 10's closure.
+				opening = StoryEvent("Opening", 101, EventController.EVENT_TRIGGER_SUBJECT_ON_GROUND, -1, EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE, 10, story =>
+				{
+					story.ownCamera = true;
+					story.camFixedPosition = new Vector3(0f, 20f, 0f);
+					story.camFixedRotationDegrees = new Vector3(90f, 0f, 0f);
+				});
+				// Started by dialogue 10's closure: unlocks the NPC's next ids and sends the player aside; ends at once.
+				unlocking = StoryEvent("Unlocking", 102, EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE, 10, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1, story =>
+				{
+					story.interactionsToUnlock = new GameObject[] { npc };
+					story.setsTarget = true;
+					story.targetRayOrigin = new Vector3(6f, 10f, 0f);
+				});
+			});
+			CameraMovement camera = Camera.main.GetComponent<CameraMovement>();
+			host.Run(0.5f);
+			Assert.True(greeting.CurrentlyFinished());
+			Assert.True(opening.CurrentlyTriggered());
+			Assert.False(unlocking.CurrentlyTriggered());
+			Assert.Equal(CameraMovement.MODE_LOCKED_TRANS_ROT, camera.GetCurrentMode());
+
+			ClickAt(host, npc.transform.position);
+			Assert.True(host.RunUntil(() => BalloonText() != null, 6f));
+			ClickBalloon(host);
+			ClickBalloon(host);
+			Assert.True(host.RunUntil(() => BalloonText() == "THE GATE IS OPEN.", 3f));
+			Assert.True(opening.CurrentlyFinished() && unlocking.CurrentlyFinished());
+			host.Run(0.5f);
+			Assert.Equal(CameraMovement.MODE_FREE_TRANS_ROT, camera.GetCurrentMode());
+			Assert.True(host.RunUntil(() => player.transform.position.x > 5f, 3f));
+			Assert.True(File.Exists(Path.Combine(host.dataPath, GameController.FILE_NAME_WORLD)));
+
+			EventController before = opening;
+			host.scene.gameController.RequestTransportToScene(1, 0);
+			Assert.True(host.RunUntil(() => opening != before && host.scene.gameController.FadedIn() == true, 10f));
+			Assert.Contains("event 2 finished at recognition", host.Log);
+			Assert.True(greeting.CurrentlyFinished() && opening.CurrentlyFinished() && unlocking.CurrentlyFinished());
+			Assert.Equal(CameraMovement.MODE_FREE_TRANS_ROT, camera.GetCurrentMode());
+		}
+	}
+
+	[Theory]
+	[InlineData(true, false)]
+	[InlineData(false, true)]
+	public void AnNpcWhoseOwnedItemConditionFailsIsRemovedAtRecognition(bool positive, bool exists)
+	{
+		using(Host host = Begin(new Host()))
+		{
+			GameObject npc = null;
+			host.EnterWorld(() => npc = World(interaction =>
+			{
+				interaction.hasExistenceCondition = true;
+				interaction.conditionType = InteractionController.CONDITION_TYPE_OWNED_ITEM;
+				interaction.conditionElementCode = ItemDatabase.ITEM_CODE_PAINT_RED;
+				interaction.conditionPositive = positive;
+			}));
+			Assert.Equal(exists, npc != null);
+		}
+	}
+
+	// Two icons of the scene's own interface: one while the red paint is owned, one while it is not.
+	private static LocalInterface Icons(GameObject provider)
+	{
+		LocalInterface icons = provider.GetComponent<LocalInterface>();
+		icons.elementModels = new GameObject[] { StartScene.Model("PaintIcon", typeof(GUITexture)), StartScene.Model("NoPaintIcon", typeof(GUITexture)) };
+		icons.conditionTypes = new int[] { LocalInterface.CONDITION_TYPE_OWNED_ITEM, LocalInterface.CONDITION_TYPE_OWNED_ITEM };
+		icons.conditionElementCodes = new int[] { ItemDatabase.ITEM_CODE_PAINT_RED, ItemDatabase.ITEM_CODE_PAINT_RED };
+		icons.conditionsPositive = new bool[] { true, false };
+		return icons;
+	}
+
+	private static bool Shown(string name)
+	{
+		return Engine.LiveObjects().Any(o => o.name == name + "(Clone)" && o.activeInHierarchy == true);
+	}
+
+	[Fact]
+	public void TheLocalInterfaceShowsWhatTheOwnedItemsAllowAndGoesWithTheScene()
+	{
+		using(Host host = Begin(new Host()))
+		{
+			host.EnterWorld(() =>
+			{
+				WorldScene.Ground(Vector3.zero, 40f, 40f);
+				Icons(WorldScene.Provider(null, typeof(LocalInterface)));
+				WorldScene.Live("Paint", o =>
+				{
+					o.transform.position = new Vector3(0f, 0.5f, 3f);
+					o.GetComponent<BoxCollider>().isTrigger = true;
+					o.GetComponent<PickableItem>().itemCode = ItemDatabase.ITEM_CODE_PAINT_RED;
+					o.GetComponent<PickableItem>().providesOnlyOnce = true;
+				}, typeof(BoxCollider), typeof(PickableItem));
+			});
+			Assert.False(Shown("PaintIcon"));
+			Assert.True(Shown("NoPaintIcon"));
+
+			ClickAt(host, new Vector3(0f, 0f, 6f));
+			Assert.True(host.RunUntil(() => Shown("PaintIcon"), 5f));
+			Assert.False(Shown("NoPaintIcon"));
+
+			host.scene.gameController.RequestTransportToScene(1, 0);
+			host.Run(0.1f);
+			Assert.False(Engine.LiveObjects().Any(o => o.name.Contains("PaintIcon")));
+		}
+	}
+
+	[Fact]
+	public void TheSceneMusicFadesInIsLoweredDuringADialogueAndFadesOutWithTheScreenWhenLeaving()
+	{
+		using(Host host = Begin(new Host()))
+		{
+			GameObject npc = null;
+			host.EnterWorld(() => npc = World(interaction => interaction.ids = new int[] { 11 },
+				provider => provider.GetComponent<AudioClipProvider>().audioClip = AudioClip.Create("Theme", 20f), typeof(AudioClipProvider)));
+			GameController game = host.scene.gameController;
+			AudioSource music = game.GetMusicController().GetComponent<AudioSource>();
+			GUITexture fader = Host.Find<ScreenFader>("ScreenFader").GetComponent<GUITexture>();
+			Assert.False(fader.enabled);
+			Assert.Equal("Theme", music.clip.name);
+			Assert.True(host.RunUntil(() => music.isPlaying == true && music.volume == GameController.BGM_FULL_VOLUME, 2f));
+
+			ClickAt(host, npc.transform.position);
+			Assert.True(host.RunUntil(() => BalloonText() == "SEE YOU.", 6f));
+			Assert.True(host.RunUntil(() => Mathf.Approximately(music.volume, GameController.BGM_LOWER_VOLUME), 2f));
+			ClickBalloon(host);
+			Assert.True(host.RunUntil(() => music.volume == GameController.BGM_FULL_VOLUME, 2f));
+
+			game.RequestTransportToScene(1, 0);
+			host.Run(0.2f);
+			Assert.True(fader.enabled);
+			Assert.True(music.volume < GameController.BGM_FULL_VOLUME);
+			GameObject before = npc;
+			Assert.True(host.RunUntil(() => game.FadedOut() == true && music.isPlaying == false, 5f));
+			Assert.True(host.RunUntil(() => npc != before && game.FadedIn() == true, 5f));
+			Assert.False(fader.enabled);
+			Assert.True(host.RunUntil(() => music.isPlaying == true && music.volume == GameController.BGM_FULL_VOLUME, 2f));
 		}
 	}
 }
