@@ -11,10 +11,11 @@ public class InteractionTests
 	private const string TEXTS =
 		"id 10\ndialogue 2,1\nHello there.\nSecond line.\nSounds/Voice\nGoodbye.\nnull\nillustration 1\nPictures/Face\nnull\n" +
 		"id 11\ndialogue 1\nSee you.\nnull\n" +
-		"id 20\ndialogue 1\nThe gate is open.\nnull\n";
+		"id 20\ndialogue 1\nThe gate is open.\nnull\n" +
+		"id 30\nspeech 1\nFind the key.\nnull\nstatus 1\nNot yet.\nnull\nexit 1\nLeave\nnull\n";
 
 	// Starts behind the gate with the tests' texts and a voice clip and picture they name.
-	private static Host Begin(Host host)
+	private static Host Begin(Host host, bool start = true)
 	{
 		host.UseTexts(TEXTS);
 		foreach(string file in new string[] { "Sounds/Voice.wav", "Pictures/Face.png" })
@@ -23,7 +24,7 @@ public class InteractionTests
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllBytes(path, new byte[0]);
 		}
-		return host.Start();
+		return start == true ? host.Start() : host;
 	}
 
 	// Ground, the scene's properties provider and an NPC ahead of the player's arrival point.
@@ -68,6 +69,11 @@ public class InteractionTests
 		return text == null ? null : text.text;
 	}
 
+	private static GUITexture Picture(string name)
+	{
+		return Engine.LiveObjects().Select(o => o.GetComponent<GUITexture>()).FirstOrDefault(t => t != null && t.texture != null && t.texture.name == name);
+	}
+
 	private static string LastLogged(Host host, string start)
 	{
 		string line = host.Log.Split('\n').Last(l => l.Contains(start));
@@ -91,8 +97,9 @@ public class InteractionTests
 			AudioSource voice = balloon.GetComponent<AudioSource>();
 			Assert.True(voice.isPlaying);
 			Assert.Equal("Voice", voice.clip.name);
-			Assert.True(host.RunUntil(() => Host.Find<GUITexture>("GUITexture") != null && Engine.LiveObjects().Any(o => o.GetComponent<GUITexture>() != null && o.GetComponent<GUITexture>().texture != null && o.GetComponent<GUITexture>().texture.name == "Face" && o.GetComponent<GUITexture>().color.a >= 1f), 2f));
+			Assert.True(host.RunUntil(() => Picture("Face") != null && Picture("Face").color.a >= 1f, 2f));
 			Assert.Equal("True.", LastLogged(host, "blocked targeting set to "));
+			Assert.Equal("True.", LastLogged(host, "blocked interactions set to "));
 			host.Run(1f);
 			Vector3 toPlayer = player.transform.position - npc.transform.position;
 			toPlayer.y = 0f;
@@ -100,9 +107,11 @@ public class InteractionTests
 
 			ClickBalloon(host);
 			Assert.Equal("GOODBYE.", BalloonText());
+			Assert.True(Picture("Face").color.a <= 0f);
 			ClickBalloon(host);
 			Assert.True(host.RunUntil(() => BalloonText() == "SEE YOU.", 3f));
 			Assert.Equal("False.", LastLogged(host, "blocked targeting set to "));
+			Assert.Equal("False.", LastLogged(host, "blocked interactions set to "));
 			ClickBalloon(host);
 			Assert.True(host.RunUntil(() => balloon.CurrentlyFinished() == true, 3f));
 			Assert.Null(BalloonText());
@@ -278,5 +287,95 @@ public class InteractionTests
 			Assert.False(fader.enabled);
 			Assert.True(host.RunUntil(() => music.isPlaying == true && music.volume == GameController.BGM_FULL_VOLUME, 2f));
 		}
+	}
+
+	[Fact]
+	public void AMiniGameHidesTheLocalInterfaceAndTheMusicAndItsClosureTriggersEvents()
+	{
+		using(Host host = Begin(new Host()))
+		{
+			GameObject npc = null;
+			EventController closed = null, failed = null, completed = null;
+			host.EnterWorld(() =>
+			{
+				GameObject puzzle = WorldScene.Live("Puzzle", o =>
+				{
+					MiniGameController game = o.GetComponent<MiniGameController>();
+					game.id = 30;
+					game.allowedWithScene = true;
+					game.replayable = true;
+					game.hidesLocalInterface = true;
+					game.hidesBackgroundMusic = true;
+					game.miniGameInterfaceModel = WorldScene.MiniGameInterfaceModel(false);
+				}, typeof(AudioSource), typeof(MiniGameController));
+				npc = World(interaction =>
+				{
+					interaction.ids = new int[] { 30 };
+					interaction.miniGameObjects = new GameObject[] { puzzle };
+				}, provider =>
+				{
+					Icons(provider);
+					provider.GetComponent<AudioClipProvider>().audioClip = AudioClip.Create("Theme", 20f);
+				}, typeof(LocalInterface), typeof(AudioClipProvider));
+				closed = StoryEvent("Closed", 200, EventController.EVENT_TRIGGER_MINIGAME_CLOSURE, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
+				failed = StoryEvent("Failed", 201, EventController.EVENT_TRIGGER_MINIGAME_FAILURE, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
+				completed = StoryEvent("Completed", 202, EventController.EVENT_TRIGGER_MINIGAME_COMPLETION, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
+			});
+			AudioSource music = host.scene.gameController.GetMusicController().GetComponent<AudioSource>();
+			Assert.True(host.RunUntil(() => music.volume == GameController.BGM_FULL_VOLUME, 2f));
+			ClickAt(host, npc.transform.position);
+			Assert.True(host.RunUntil(() => Host.Find<MiniGameInterface>("MiniGameInterface") != null, 6f));
+			Assert.False(Shown("NoPaintIcon"));
+			Assert.True(host.RunUntil(() => music.volume == 0f, 2f));
+
+			host.Run(1.5f);
+			Input.Click(0.89f * Screen.width, 0.075f * Screen.height);
+			Assert.True(host.RunUntil(() => closed.CurrentlyFinished(), 3f));
+			Assert.True(failed.CurrentlyFinished());
+			Assert.False(completed.CurrentlyTriggered() || completed.CurrentlyFinished());
+			Assert.Null(Host.Find<MiniGameInterface>("MiniGameInterface"));
+			Assert.True(Shown("NoPaintIcon"));
+			Assert.True(host.RunUntil(() => music.volume == GameController.BGM_FULL_VOLUME, 2f));
+		}
+	}
+
+	[Theory]
+	[InlineData(10, 2, "HELLO THERE.", "Voice", "Face")]
+	[InlineData(11, 1, "SEE YOU.", null, null)]
+	[InlineData(99, 0, null, null, null)]
+	public void TheTextDatabaseReadsAMessagesLineSetsWithTheirSoundsAndPictures(int id, int sets, string firstLine, string sound, string picture)
+	{
+		using(Host host = Begin(new Host(), false))
+		{
+			TextDatabase texts = TextDatabase.GetInstance();
+			texts.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, id);
+			string[][] lines = texts.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
+			AudioClip[] sounds = texts.GetSounds(TextDatabase.ELEMENT_DIALOGUE);
+			Texture2D[] pictures = texts.GetIllustrations();
+			Assert.Equal(sets, lines == null ? 0 : lines.Length);
+			Assert.Equal(sets, sounds == null ? 0 : sounds.Length);
+			Assert.Equal(firstLine, lines == null ? null : lines[0][0]);
+			Assert.Equal(sound, sounds == null || sounds[0] == null ? null : sounds[0].name);
+			Assert.Equal(picture, pictures == null ? null : pictures[0].name);
+		}
+	}
+
+	// The balloons' frame: each corner is the top-left one mirrored (clear outside, the balloon's
+	// colour inside), each margin has its white border outside.
+	[Theory]
+	[InlineData(true, BalloonDecorator.CORNER_TOP_LEFT, 0, 5, 5, 0)]
+	[InlineData(true, BalloonDecorator.CORNER_TOP_RIGHT, 5, 5, 0, 0)]
+	[InlineData(true, BalloonDecorator.CORNER_BOTTOM_LEFT, 0, 0, 5, 5)]
+	[InlineData(true, BalloonDecorator.CORNER_BOTTOM_RIGHT, 5, 0, 0, 5)]
+	[InlineData(false, BalloonDecorator.MARGIN_TOP, 0, 5, 0, 0)]
+	[InlineData(false, BalloonDecorator.MARGIN_BOTTOM, 0, 0, 0, 5)]
+	[InlineData(false, BalloonDecorator.MARGIN_LEFT, 0, 0, 5, 0)]
+	[InlineData(false, BalloonDecorator.MARGIN_RIGHT, 5, 0, 0, 0)]
+	public void TheBalloonFramePiecesFaceOutwards(bool corner, int code, int outerX, int outerY, int innerX, int innerY)
+	{
+		Color balloon = new Color(0f, 0f, 1f, 1f);
+		Texture2D piece = corner == true ? BalloonDecorator.CreateCornerFF(code, balloon) : BalloonDecorator.CreateMarginFF(code, balloon);
+		Assert.Equal(corner == true ? Color.clear : Color.white, piece.GetPixel(outerX, outerY));
+		Assert.Equal(balloon, piece.GetPixel(innerX, innerY));
 	}
 }
