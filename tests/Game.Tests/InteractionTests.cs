@@ -27,7 +27,8 @@ public class InteractionTests
 		return start == true ? host.Start() : host;
 	}
 
-	// Ground, the scene's properties provider and an NPC ahead of the player's arrival point.
+	// Ground, the scene's properties provider and an NPC ahead of the player's arrival point, facing
+	// away to the left.
 	private static GameObject World(Action<InteractionController> configureNpc, Action<GameObject> configureProvider = null, params Type[] providerComponents)
 	{
 		WorldScene.Ground(Vector3.zero, 40f, 40f);
@@ -36,6 +37,7 @@ public class InteractionTests
 		{
 			npc.tag = "InteractionController";
 			npc.transform.position = new Vector3(0f, 1f, 5f);
+			npc.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
 			npc.transform.localScale = new Vector3(1f, 2f, 1f);
 			InteractionController interaction = npc.GetComponent<InteractionController>();
 			interaction.ids = new int[] { 10, 11 };
@@ -90,7 +92,11 @@ public class InteractionTests
 			host.Run(0.5f);
 			ClickAt(host, npc.transform.position);
 			Assert.True(host.RunUntil(() => BalloonText() != null, 6f));
-			Assert.True((player.transform.position - npc.transform.position).magnitude < 2f);
+			Vector3 toPlayer = player.transform.position - npc.transform.position;
+			Assert.True(toPlayer.magnitude < 2f);
+			// Turned towards the player from facing away, in the time the balloon takes to open.
+			toPlayer.y = 0f;
+			Assert.True(Vector3.Angle(npc.transform.forward, toPlayer) < 30f);
 			BalloonDialogue balloon = Host.Find<BalloonDialogue>("BalloonDialogue");
 			Assert.Equal("HELLO THERE.\nSECOND LINE.", BalloonText());
 			Assert.Equal(BalloonDialogue.BALLOON_SLOT_LOW, balloon.GetBalloonScreenSlot());
@@ -100,10 +106,6 @@ public class InteractionTests
 			Assert.True(host.RunUntil(() => Picture("Face") != null && Picture("Face").color.a >= 1f, 2f));
 			Assert.Equal("True.", LastLogged(host, "blocked targeting set to "));
 			Assert.Equal("True.", LastLogged(host, "blocked interactions set to "));
-			host.Run(1f);
-			Vector3 toPlayer = player.transform.position - npc.transform.position;
-			toPlayer.y = 0f;
-			Assert.True(Vector3.Angle(npc.transform.forward, toPlayer) < 20f);
 
 			ClickBalloon(host);
 			Assert.Equal("GOODBYE.", BalloonText());
