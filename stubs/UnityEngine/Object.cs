@@ -112,15 +112,15 @@ namespace UnityEngine
 			GameObject clone = CloneHierarchy(sourceObject, map);
 			clone.name = sourceObject.name + "(Clone)";
 			if(parent != null) clone.transform.SetParent(parent, false);
-			if(placed == true)
-			{
-				clone.transform.position = position;
-				clone.transform.rotation = rotation;
-			}
 			foreach(KeyValuePair<object, object> pair in map)
 			{
 				Component componentClone = pair.Value as Component;
 				if(componentClone != null) CopyFields(pair.Key, componentClone, map);
+			}
+			if(placed == true)
+			{
+				clone.transform.position = position;
+				clone.transform.rotation = rotation;
 			}
 			clone.Revive(parent == null || parent.gameObject.isAsset == false);
 			if(sourceComponent != null) return (Object)map[sourceComponent];

@@ -236,7 +236,7 @@ namespace UnityEngine
 		public Vector3 velocity = Vector3.zero;
 		public Vector3 angularVelocity = Vector3.zero;
 		public bool isKinematic;
-		public bool useGravity;
+		public bool useGravity = true;
 		public float mass = 1f;
 		public float drag;
 
