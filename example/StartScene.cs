@@ -120,9 +120,13 @@ public class StartScene
 		starterObject.SetActive(true);
 	}
 
-	// Scene 1: an empty world scene.
+	// Scene 1: an empty world scene, with only the ground to stand on.
 	public void BuildEmptyWorld()
 	{
+		GameObject ground = new GameObject("Ground");
+		ground.AddComponent<BoxCollider>();
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+		ground.transform.localScale = new Vector3(100f, 1f, 100f);
 	}
 
 	// --- Models (prefab assets) ---

@@ -22,6 +22,12 @@ public class SavedGameTests
 		Entrance(0, new Vector3(-8f, 1f, -8f));
 	}
 
+	// Where the player stands on the ground (it falls to it from where it is placed).
+	private static Vector2 Flat(Vector3 position)
+	{
+		return new Vector2(position.x, position.z);
+	}
+
 	private static void Entrance(int code, Vector3 position)
 	{
 		WorldScene.Live("Entrance" + code, entrance =>
@@ -72,7 +78,7 @@ public class SavedGameTests
 			host.Click("Back");
 
 			PlayerController player = host.EnterWorld(null);
-			Assert.Equal(new Vector3(0.1f, 0.1f, 0.1f), player.transform.position);
+			Assert.Equal(new Vector2(0.1f, 0.1f), Flat(player.transform.position));
 			Assert.True(File.Exists(Path.Combine(host.dataPath, GameController.FILE_NAME_CHARACTER)));
 			Assert.Empty(Directory.GetDirectories(host.dataPath));
 		}
@@ -122,7 +128,7 @@ public class SavedGameTests
 			host.Run(1f);
 			Assert.Equal(1, Count(host.Log, "GameController : EnterWorld."));
 			Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-			Assert.InRange(Vector3.Distance(player.transform.position, new Vector3(-8f, 1f, -6.9f)), 0f, 0.01f);
+			Assert.InRange((Flat(player.transform.position) - Flat(new Vector3(-8f, 1f, -6.9f))).magnitude, 0f, 0.01f);
 			Assert.NotNull(Host.Find<BalloonInventory>("BalloonInventory"));
 			Assert.True(File.Exists(Path.Combine(host.dataPath, GameController.FILE_NAME_CHARACTER)));
 			AudioSource music = host.scene.gameController.GetMusicController().GetComponent<AudioSource>();
@@ -159,7 +165,7 @@ public class SavedGameTests
 				OpenLocal(again, "Ann");
 				player = again.EnterWorld(World);
 				Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
-				Assert.InRange(Vector3.Distance(player.transform.position, new Vector3(8f, 1f, 9.1f)), 0f, 0.01f);
+				Assert.InRange((Flat(player.transform.position) - Flat(new Vector3(8f, 1f, 9.1f))).magnitude, 0f, 0.01f);
 				Assert.Equal(2, player.GetItemQuantity(2));
 				Assert.Contains("mini game state id = 5.", again.Log);
 				Assert.Contains("mini game state = 1, 2.", again.Log);
@@ -216,7 +222,7 @@ public class SavedGameTests
 			PlayerController player = host.EnterWorld(World);
 			Assert.Equal(3, Count(host.Log, "load failed. SerializationException"));
 			Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
-			Assert.InRange(Vector3.Distance(player.transform.position, new Vector3(-8f, 1f, -6.9f)), 0f, 0.01f);
+			Assert.InRange((Flat(player.transform.position) - Flat(new Vector3(-8f, 1f, -6.9f))).magnitude, 0f, 0.01f);
 			Assert.Null(player.GetItemInventory().GetItemCodesCopy());
 		}
 	}
