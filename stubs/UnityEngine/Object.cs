@@ -174,6 +174,8 @@ namespace UnityEngine
 			if(map.TryGetValue(value, out mapped)) return mapped;
 			if(value is Object || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Delegate) return value;
 			Type type = value.GetType();
+			// A UnityEvent's runtime listeners (AddListener) are not serialized: a clone starts with none.
+			if(value is Events.UnityEvent) return Activator.CreateInstance(type);
 			if(type.IsArray)
 			{
 				Array source = (Array)value;
