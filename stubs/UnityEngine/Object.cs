@@ -119,8 +119,9 @@ namespace UnityEngine
 			}
 			foreach(KeyValuePair<object, object> pair in map)
 			{
+				// The transforms' local values came with the hierarchy (and the placement above).
 				Component componentClone = pair.Value as Component;
-				if(componentClone != null) CopyFields(pair.Key, componentClone, map);
+				if(componentClone != null && componentClone is Transform == false) CopyFields(pair.Key, componentClone, map);
 			}
 			clone.Revive(parent == null || parent.gameObject.isAsset == false);
 			if(sourceComponent != null) return (Object)map[sourceComponent];
