@@ -114,8 +114,9 @@ namespace UnityEngine
 			if(parent != null) clone.transform.SetParent(parent, false);
 			foreach(KeyValuePair<object, object> pair in map)
 			{
+				// The transforms' local values came with the hierarchy (and the placement above).
 				Component componentClone = pair.Value as Component;
-				if(componentClone != null) CopyFields(pair.Key, componentClone, map);
+				if(componentClone != null && componentClone is Transform == false) CopyFields(pair.Key, componentClone, map);
 			}
 			if(placed == true)
 			{
