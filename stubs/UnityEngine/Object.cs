@@ -114,7 +114,7 @@ namespace UnityEngine
 			if(parent != null) clone.transform.SetParent(parent, false);
 			foreach(KeyValuePair<object, object> pair in map)
 			{
-				// The transforms' local values came with the hierarchy (and the placement above).
+				// The transforms' local values came with the hierarchy.
 				Component componentClone = pair.Value as Component;
 				if(componentClone != null && componentClone is Transform == false) CopyFields(pair.Key, componentClone, map);
 			}

@@ -158,6 +158,7 @@ public class ItemTests
 			NameSymbols(host);
 			PlayerController player = host.EnterWorld(ItemWorld(() =>
 				TriggerBox("Easel", new Vector3(0f, 1f, 3f), typeof(TransformationController), c => ((TransformationController)c).requestedItemCode = BLUE)));
+			host.Run(1.5f);
 			float layer = DisplayDepthManager.GetElementDepth(1);
 			Assert.Equal(new[] { "Closed" }, Shown(layer));
 
@@ -180,6 +181,7 @@ public class ItemTests
 			host.Run(0.5f);
 			Assert.DoesNotContain("beginning transformation", host.Log);
 			ClickSlot(host, 2 + BLUE);
+			easel = Camera.main.WorldToScreenPoint(new Vector3(0f, 1f, 3f));
 			Input.Click(easel.x, easel.y);
 			host.Run(0.5f);
 			Assert.Contains("beginning transformation", host.Log);
