@@ -112,15 +112,16 @@ namespace UnityEngine
 			GameObject clone = CloneHierarchy(sourceObject, map);
 			clone.name = sourceObject.name + "(Clone)";
 			if(parent != null) clone.transform.SetParent(parent, false);
+			foreach(KeyValuePair<object, object> pair in map)
+			{
+				// The transforms' local values came with the hierarchy.
+				Component componentClone = pair.Value as Component;
+				if(componentClone != null && componentClone is Transform == false) CopyFields(pair.Key, componentClone, map);
+			}
 			if(placed == true)
 			{
 				clone.transform.position = position;
 				clone.transform.rotation = rotation;
-			}
-			foreach(KeyValuePair<object, object> pair in map)
-			{
-				Component componentClone = pair.Value as Component;
-				if(componentClone != null) CopyFields(pair.Key, componentClone, map);
 			}
 			clone.Revive(parent == null || parent.gameObject.isAsset == false);
 			if(sourceComponent != null) return (Object)map[sourceComponent];
@@ -174,6 +175,8 @@ namespace UnityEngine
 			if(map.TryGetValue(value, out mapped)) return mapped;
 			if(value is Object || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Delegate) return value;
 			Type type = value.GetType();
+			// A UnityEvent's runtime listeners (AddListener) are not serialized: a clone starts with none.
+			if(value is Events.UnityEvent) return Activator.CreateInstance(type);
 			if(type.IsArray)
 			{
 				Array source = (Array)value;
