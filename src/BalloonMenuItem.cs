@@ -204,6 +204,7 @@ public class BalloonMenuItem : BalloonGeneric {
 			if(innerTextureComponent != null)
 			{
 				innerTextureComponent.texture = innerTexture;
+				innerTextureComponent.enabled = !balloonHidden;
 				// The inset's negative y hangs the picture downward from its anchor, matching the
 				// text anchored at the top.
 				innerTextureComponent.pixelInset = new Rect(0, -innerTextureHeight, innerTextureWidth, innerTextureHeight);
@@ -245,6 +246,7 @@ public class BalloonMenuItem : BalloonGeneric {
 				// because SetLines skips empty arrays.
 				tmpText = tmpText + lines[tmpCount-1];
 				textComponent.text = tmpText;
+				textComponent.enabled = !balloonHidden;
 				textFilled = true;
 			}				
 		}
