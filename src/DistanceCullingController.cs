@@ -54,7 +54,7 @@ public class DistanceCullingController : MonoBehaviour
 			{
 				distanceToCamera = transform.position - referenceObject.transform.position;
 					
-				if(Vector3.SqrMagnitude(distanceToCamera) > cullingDistance)
+				if(Vector3.SqrMagnitude(distanceToCamera) > cullingDistance * cullingDistance)
 				{
 					// The culled flag makes each trigger fire once per change of state instead of
 					// every frame.
