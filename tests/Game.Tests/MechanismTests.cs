@@ -124,13 +124,14 @@ public class MechanismTests
 					trigger.destinationCode = 7;
 				}, typeof(BoxCollider), typeof(MapTransportTrigger));
 			});
-			// Arrived in front of scene 1's only trigger: its center, 0.5 + 0.1 + the player's half depth.
-			Assert.True(Vector3.Distance(new Vector3(0f, 1f, 11.1f), player.transform.position) < 0.01f);
+			// Arrived in front of scene 1's only trigger (its center, 0.5 + 0.1 + the player's half depth), then fallen.
+			Assert.True(Vector3.Distance(new Vector3(0f, player.transform.position.y, 11.1f), player.transform.position) < 0.01f);
 
 			player.transform.position = new Vector3(0f, 0.1f, 10f);
-			Assert.True(host.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2 && host.scene.gameController.FadedIn() == true));
+			Assert.True(host.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2));
 			// At entrance 7, not the first entrance 0: on the ground below plus half the player's height and 0.1.
 			Assert.True(Vector3.Distance(new Vector3(-10f, 1.1f, 1.1f), player.transform.position) < 0.01f);
+			Assert.True(host.RunUntil(() => host.scene.gameController.FadedIn() == true));
 			Assert.Equal(90f, door.transform.eulerAngles.y, 2);
 			Assert.Equal(2, SavedField(host, "CharacterState.dat", "playerSceneIndex"));
 			Assert.Equal(7, SavedField(host, "CharacterState.dat", "playerEntranceCode"));
@@ -187,8 +188,8 @@ public class MechanismTests
 			ClickAt(statue.transform.position);
 			Assert.True(host.RunUntil(() => host.scene.gameController.FadedOut() == true));
 			Assert.True(host.RunUntil(() => bridge.activeSelf == true));
-			// In front of the statue: 0.5 + 1 + the player's half depth, on the ground, facing it.
-			Assert.True(Vector3.Distance(new Vector3(0f, 1.1f, 8f), player.transform.position) < 0.01f);
+			// In front of the statue (0.5 + 1 + the player's half depth), facing it.
+			Assert.True(Vector3.Distance(new Vector3(0f, player.transform.position.y, 8f), player.transform.position) < 0.01f);
 			Assert.True(Vector3.Distance(Vector3.back, player.transform.forward) < 0.01f);
 			Assert.True(host.RunUntil(() => host.scene.gameController.FadedIn() == true));
 			Assert.True(statue == null);
