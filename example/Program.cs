@@ -60,13 +60,13 @@ public static class Program
 				Engine.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
 				break;
 			case "click":
-				Button button = Find<Button>(parts[1]);
+				Button button = StartScene.Find<Button>(parts[1]);
 				if(button != null) button.onClick.Invoke();
 				else Console.WriteLine("start : no button " + parts[1]);
 				Engine.Step();
 				break;
 			case "type":
-				InputField input = Find<InputField>(parts[1]);
+				InputField input = StartScene.Find<InputField>(parts[1]);
 				if(input != null) input.text = parts.Length > 2 ? parts[2] : "";
 				else Console.WriteLine("start : no input field " + parts[1]);
 				Engine.Step();
@@ -93,19 +93,6 @@ public static class Program
 				break;
 		}
 		return true;
-	}
-
-	// The active element whose name is the given one (a clone's name ends in "(Clone)").
-	public static T Find<T>(string name) where T : Component
-	{
-		foreach(GameObject gameObject in Engine.LiveObjects())
-		{
-			if(gameObject.activeInHierarchy == false) continue;
-			if(gameObject.name != name && gameObject.name != name + "(Clone)") continue;
-			T component = gameObject.GetComponent<T>();
-			if(component != null) return component;
-		}
-		return null;
 	}
 
 	// The text renderer stand-in: the active UI and GUI elements, in order, with their texts.

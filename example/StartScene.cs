@@ -129,6 +129,19 @@ public class StartScene
 		ground.transform.localScale = new Vector3(100f, 1f, 100f);
 	}
 
+	// The active component on an object of the given name (a clone's name ends in "(Clone)").
+	public static T Find<T>(string name) where T : Component
+	{
+		foreach(GameObject gameObject in Engine.LiveObjects())
+		{
+			if(gameObject.activeInHierarchy == false) continue;
+			if(gameObject.name != name && gameObject.name != name + "(Clone)") continue;
+			T component = gameObject.GetComponent<T>();
+			if(component != null) return component;
+		}
+		return null;
+	}
+
 	// --- Models (prefab assets) ---
 
 	public static GameObject Model(string name, params Type[] components)

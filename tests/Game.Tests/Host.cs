@@ -72,14 +72,7 @@ public class Host : IDisposable
 	// The active component on an object of the given name (a clone's name ends in "(Clone)").
 	public static T Find<T>(string name) where T : Component
 	{
-		foreach(GameObject gameObject in Engine.LiveObjects())
-		{
-			if(gameObject.activeInHierarchy == false) continue;
-			if(gameObject.name != name && gameObject.name != name + "(Clone)") continue;
-			T component = gameObject.GetComponent<T>();
-			if(component != null) return component;
-		}
-		return null;
+		return StartScene.Find<T>(name);
 	}
 
 	// Presses a UI button of the start screens, as the player's click would.
