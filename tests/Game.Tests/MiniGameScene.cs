@@ -11,14 +11,17 @@ public static class MiniGameScene
 	// Where the NPC stands, beside the player's start (the origin), out of the way of the view ahead.
 	public static readonly Vector3 NpcPosition = new Vector3(4f, 0f, 0f);
 
-	// The host's texts with the test's own appended, and blank sound files (Resources/Sounds/<name>)
-	// for the sound paths the texts name.
-	public static void UseTexts(Host host, string texts, params string[] sounds)
+	// The test's texts, and a blank placeholder for each resource file they name (e.g.
+	// "Sounds/Speech.wav").
+	public static void UseTexts(Host host, string texts, params string[] files)
 	{
-		string shipped = Path.Combine(AppContext.BaseDirectory, "Resources", "Texts", "TextSourceUTF8.txt");
-		host.UseTexts(File.ReadAllText(shipped).TrimEnd() + "\n" + texts);
-		Directory.CreateDirectory(Path.Combine(host.dataPath, "TestResources", "Sounds"));
-		foreach(string sound in sounds) File.WriteAllBytes(Path.Combine(host.dataPath, "TestResources", "Sounds", sound + ".wav"), new byte[0]);
+		host.UseTexts(texts);
+		foreach(string file in files)
+		{
+			string path = Path.Combine(Application.resourcesPath, file);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllBytes(path, new byte[0]);
+		}
 	}
 
 	// A selectable object: a box (or a sphere) with a renderer and a SelectionController whose

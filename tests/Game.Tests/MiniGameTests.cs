@@ -58,7 +58,7 @@ null
 	private static MiniGameControllerDemo EnterDemo(Host host, Action<MiniGameControllerDemo> configure = null, Action more = null)
 	{
 		host.Start();
-		MiniGameScene.UseTexts(host, Texts, "Speech", "Status");
+		MiniGameScene.UseTexts(host, Texts, "Sounds/Speech.wav", "Sounds/Status.wav");
 		MiniGameControllerDemo game = null;
 		MiniGameScene.Enter(host, () =>
 		{
