@@ -89,7 +89,7 @@ public static class WorldScene
 			MiniGameInterfaceMenu menu = (MiniGameInterfaceMenu)miniGameInterface;
 			menu.balloonMenuModel = StartScene.BalloonMenuModel();
 			menu.areaXRate = 0.6f;
-			menu.areaYRate = 0.2f;
+			menu.areaYRate = 0.8f;
 			menu.areaWidthRate = 0.35f;
 			menu.areaHeightRate = 0.6f;
 			menu.totalColumns = 1;
