@@ -162,6 +162,13 @@ public class MiniGameControllerGenius : MiniGameController {
 			if (conductorAnimator != null) {
 				animationHash = gameController.GetHashIDs ();
 			}
+			if (geniusInterfaces != null) {
+				for (int i = 0; i < geniusInterfaces.Length; i++) {
+					if (geniusInterfaces [i] != null) {
+						geniusInterfaces [i].SetHashIDs (gameController.GetHashIDs ());
+					}
+				}
+			}
 		}
 	}
 		
