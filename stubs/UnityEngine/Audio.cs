@@ -45,24 +45,16 @@ namespace UnityEngine
 	{
 		private float playStarted = -1f;
 		private bool paused;
-		private float pausedAt;
 
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
 		public bool loop;
-		public bool playOnAwake = true;
-		public bool mute;
-		public float spatialBlend;
 
 		public void Play()
 		{
 			playStarted = Time.time;
 			paused = false;
 		}
-
-		public void PlayOneShot(AudioClip oneShot) { }
-		public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
 
 		public void Stop()
 		{
@@ -74,20 +66,6 @@ namespace UnityEngine
 		{
 			if(isPlaying == false) return;
 			paused = true;
-			pausedAt = Time.time;
-		}
-
-		public void UnPause()
-		{
-			if(paused == false) return;
-			playStarted += Time.time - pausedAt;
-			paused = false;
-		}
-
-		public float time
-		{
-			get { return playStarted < 0f ? 0f : (paused == true ? pausedAt : Time.time) - playStarted; }
-			set { playStarted = Time.time - value; }
 		}
 
 		public bool isPlaying
@@ -99,10 +77,5 @@ namespace UnityEngine
 				return Time.time - playStarted < clip.length;
 			}
 		}
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
 	}
 }

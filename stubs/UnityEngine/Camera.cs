@@ -8,12 +8,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
-		public bool orthographic;
-		public float orthographicSize = 5f;
-		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
 
 		public static Camera main
 		{
@@ -29,9 +23,6 @@ namespace UnityEngine
 		}
 
 		public float aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
-
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
@@ -53,20 +44,6 @@ namespace UnityEngine
 			float nx = local.x / (local.z * halfWidth);
 			float ny = local.y / (local.z * halfHeight);
 			return new Vector3((nx + 1f) * 0.5f * Screen.width, (ny + 1f) * 0.5f * Screen.height, local.z);
-		}
-
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 screen = WorldToScreenPoint(position);
-			return new Vector3(screen.x / Screen.width, screen.y / Screen.height, screen.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Ray ray = ScreenPointToRay(position);
-			Vector3 direction = ray.direction;
-			float along = Vector3.Dot(direction, transform.forward);
-			return transform.position + direction * (position.z / (along != 0f ? along : 1f));
 		}
 	}
 }
