@@ -3,8 +3,8 @@
  * test) registers scene builders, feeds the input device and calls Step()
  * once a frame. A frame: Start for new behaviours, the fixed step
  * (FixedUpdate, Rigidbody velocities, triggers and collisions), OnMouse*,
- * Update, Invoke, coroutines, LateUpdate, end-of-frame destroys, then a
- * requested scene load. Unity's messages are sent by name through reflection
+ * Update, coroutines, LateUpdate, end-of-frame destroys, then a requested
+ * scene load. Unity's messages are sent by name through reflection
  * on the most-derived type, as Unity does.
  *****************************************************************************/
 using System;
@@ -18,7 +18,6 @@ namespace UnityEngine
 	{
 		private static List<GameObject> live = new List<GameObject>();
 		private static List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-		private static List<KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>> invokes = new List<KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>>();
 		private static Dictionary<int, Action> sceneBuilders = new Dictionary<int, Action>();
 		private static Dictionary<Type, Dictionary<string, MethodInfo>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		private static int pendingScene = -1;
@@ -28,15 +27,11 @@ namespace UnityEngine
 		// Fixed time of a frame, so runs are repeatable.
 		public const float FrameTime = 1f / 60f;
 
-		// Frames run since the last Reset.
-		public static int frameCount { get { return Time.frameCount; } }
-
 		// Clears every object, scene and input; for a new run of the host.
 		public static void Reset()
 		{
 			live.Clear();
 			pendingDestroys.Clear();
-			invokes.Clear();
 			sceneBuilders.Clear();
 			methodCache.Clear();
 			pendingScene = -1;
@@ -151,7 +146,6 @@ namespace UnityEngine
 			}
 
 			Time.time += FrameTime;
-			RunInvokes();
 			RunCoroutines();
 
 			foreach(MonoBehaviour behaviour in Behaviours())
@@ -319,22 +313,7 @@ namespace UnityEngine
 			return method;
 		}
 
-		// --- Invoke and coroutines ---
-
-		internal static void ScheduleInvoke(MonoBehaviour behaviour, string methodName, float delay)
-		{
-			invokes.Add(new KeyValuePair<MonoBehaviour, KeyValuePair<string, float>>(behaviour, new KeyValuePair<string, float>(methodName, Time.time + delay)));
-		}
-
-		private static void RunInvokes()
-		{
-			foreach(var pair in invokes.ToArray())
-			{
-				if(pair.Value.Value > Time.time + FrameTime * 0.5f) continue;
-				invokes.Remove(pair);
-				if(pair.Key != null) Send(pair.Key, pair.Value.Key);
-			}
-		}
+		// --- Coroutines ---
 
 		private static void RunCoroutines()
 		{
@@ -344,7 +323,6 @@ namespace UnityEngine
 				{
 					if(coroutine.finished == true) continue;
 					if(coroutine.waitingFor != null && coroutine.waitingFor.isDone == false) continue;
-					if(coroutine.resumeTime > Time.time + FrameTime * 0.5f) continue;
 					AdvanceCoroutine(coroutine);
 				}
 			}
@@ -353,7 +331,6 @@ namespace UnityEngine
 		internal static void AdvanceCoroutine(Coroutine coroutine)
 		{
 			coroutine.waitingFor = null;
-			coroutine.resumeTime = 0f;
 			while(coroutine.routines.Count > 0)
 			{
 				IEnumerator routine = coroutine.routines.Peek();
@@ -378,8 +355,7 @@ namespace UnityEngine
 					coroutine.routines.Push((IEnumerator)current);
 					continue;
 				}
-				if(current is WaitForSeconds) coroutine.resumeTime = Time.time + ((WaitForSeconds)current).seconds;
-				else if(current is WWW) coroutine.waitingFor = (WWW)current;
+				if(current is WWW) coroutine.waitingFor = (WWW)current;
 				return;
 			}
 			coroutine.finished = true;
