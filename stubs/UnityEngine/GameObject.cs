@@ -19,16 +19,9 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, false)
 		{
 			Engine.Register(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach(Type type in components) AddComponent(type);
 		}
 
 		// Made without registering: the caller decides (clones, prefab assets).
@@ -44,7 +37,6 @@ namespace UnityEngine
 		internal List<Component> Components { get { return components; } }
 
 		public Transform transform { get { return ownTransform; } }
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return activeSelfInternal; } }
 
@@ -66,8 +58,6 @@ namespace UnityEngine
 			activeSelfInternal = value;
 			if(value == true && IsLive == true) Engine.AwakeHierarchy(this);
 		}
-
-		public bool CompareTag(string tagName) { return tag == tagName; }
 
 		// --- Components ---
 
@@ -115,7 +105,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponentInChildren<T>() { return ownTransform.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>() { return ownTransform.GetComponentsInChildren<T>(); }
 		public T GetComponentInParent<T>() { return ownTransform.GetComponentInParent<T>(); }
 
 		// Called on a clone or a built object once its hierarchy is complete.
@@ -138,8 +127,6 @@ namespace UnityEngine
 
 		// --- Messages ---
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -169,8 +156,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{

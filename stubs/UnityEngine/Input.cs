@@ -12,26 +12,15 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
 		Tab = 9,
-		Return = 13,
-		Escape = 27,
-		Space = 32,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
 		RightShift = 303,
-		LeftShift = 304,
-		Mouse0 = 323
+		LeftShift = 304
 	}
 
 	public static class Input
 	{
 		private static List<List<Action>> queued = new List<List<Action>>();
 		private static Vector3 mouse;
-		private static bool[] mouseHeld = new bool[3];
 		private static HashSet<int> mouseDown = new HashSet<int>();
 		private static HashSet<int> mouseUp = new HashSet<int>();
 		private static HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
@@ -44,8 +33,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return mouse; } }
 
 		public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return mouseUp.Contains(button); }
-		public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && mouseHeld[button]; }
 		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
@@ -56,33 +43,26 @@ namespace UnityEngine
 			return axes.TryGetValue(axisName, out value) == true ? value : 0f;
 		}
 
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-
 		// --- Host hooks: each takes effect at the next frame (or later, by frameDelay). ---
 
 		public static void MoveMouse(float x, float y) { Queue(0, () => mouse = new Vector3(x, y, 0f)); }
 
-		public static void PressMouse(int button) { Queue(0, () => { mouseHeld[button] = true; mouseDown.Add(button); }); }
+		public static void PressMouse(int button) { Queue(0, () => mouseDown.Add(button)); }
 
-		public static void ReleaseMouse(int button) { Queue(0, () => { mouseHeld[button] = false; mouseUp.Add(button); }); }
+		public static void ReleaseMouse(int button) { Queue(0, () => mouseUp.Add(button)); }
 
 		// A left click at the point: pressed next frame, released the frame after.
 		public static void Click(float x, float y)
 		{
 			MoveMouse(x, y);
 			PressMouse(0);
-			Queue(1, () => { mouseHeld[0] = false; mouseUp.Add(0); });
+			Queue(1, () => mouseUp.Add(0));
 		}
 
 		public static void PressKey(KeyCode key)
 		{
 			Queue(0, () => { keysHeld.Add(key); keysDown.Add(key); });
 			Queue(1, () => keysHeld.Remove(key));
-		}
-
-		public static void HoldKey(KeyCode key, bool held)
-		{
-			Queue(0, () => { if(held == true) { keysHeld.Add(key); keysDown.Add(key); } else keysHeld.Remove(key); });
 		}
 
 		public static void PressButton(string buttonName) { Queue(0, () => buttonsDown.Add(buttonName)); }
@@ -101,7 +81,6 @@ namespace UnityEngine
 		{
 			queued.Clear();
 			mouse = Vector3.zero;
-			mouseHeld = new bool[3];
 			mouseDown.Clear();
 			mouseUp.Clear();
 			keysHeld.Clear();
