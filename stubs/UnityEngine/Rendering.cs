@@ -54,7 +54,6 @@ namespace UnityEngine
 		internal override Object Duplicate() { return new Material(this); }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
 		public void SetFloat(string propertyName, float value) { floats[Shader.PropertyToID(propertyName)] = value; }
 		public void SetFloat(int nameID, float value) { floats[nameID] = value; }
@@ -67,15 +66,8 @@ namespace UnityEngine
 		public Color GetColor(int nameID) { Color value; return colors.TryGetValue(nameID, out value) ? value : Color.white; }
 
 		public void SetTexture(string propertyName, Texture value) { textures[Shader.PropertyToID(propertyName)] = value; }
-		public void SetTexture(int nameID, Texture value) { textures[nameID] = value; }
 		public Texture GetTexture(string propertyName) { return GetTexture(Shader.PropertyToID(propertyName)); }
 		public Texture GetTexture(int nameID) { Texture value; return textures.TryGetValue(nameID, out value) ? value : null; }
-
-		public bool HasProperty(string propertyName)
-		{
-			int id = Shader.PropertyToID(propertyName);
-			return floats.ContainsKey(id) || colors.ContainsKey(id) || textures.ContainsKey(id);
-		}
 	}
 
 	public class Renderer : Component
@@ -106,15 +98,9 @@ namespace UnityEngine
 			get { return ownMaterial != null ? ownMaterial : shared; }
 			set { shared = value; ownMaterial = null; }
 		}
-
-		public Material[] materials { get { return new Material[] { material }; } set { if(value != null && value.Length > 0) material = value[0]; } }
-
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 
 	public class MeshRenderer : Renderer { }
-
-	public class SkinnedMeshRenderer : Renderer { }
 
 	public class Mesh : Object
 	{
@@ -122,15 +108,11 @@ namespace UnityEngine
 		public Vector3[] normals = new Vector3[0];
 		public Vector2[] uv = new Vector2[0];
 		public int[] triangles = new int[0];
-
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh mesh;
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 
 	public class LineRenderer : Renderer
@@ -140,10 +122,8 @@ namespace UnityEngine
 		public Color endColor;
 
 		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
-		public int positionCount { get { return positions.Length; } set { SetVertexCount(value); } }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-		public void SetWidth(float start, float end) { }
 	}
 
 	public static class RenderSettings
@@ -156,35 +136,16 @@ namespace UnityEngine
 		public static Color color;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 
 	public enum TextureWrapMode
 	{
-		Repeat = 0,
-		Clamp = 1
-	}
-
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
-	}
-
-	public enum TextureFormat
-	{
-		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB24 = 3
+		Repeat = 0
 	}
 
 	public class Texture : Object
 	{
 		public TextureWrapMode wrapMode;
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public virtual int width { get { return 0; } set { } }
-		public virtual int height { get { return 0; } set { } }
 	}
 
 	// Holds real pixels.
@@ -202,10 +163,8 @@ namespace UnityEngine
 			for(int i = 0; i < pixels.Length; i++) pixels[i] = Color.white;
 		}
 
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-
-		public override int width { get { return texWidth; } set { } }
-		public override int height { get { return texHeight; } set { } }
+		public int width { get { return texWidth; } }
+		public int height { get { return texHeight; } }
 
 		internal override Object Duplicate()
 		{
@@ -242,105 +201,27 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { return Resize(width, height); }
-
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 	}
 
-	public enum TextAnchor
-	{
-		UpperLeft = 0,
-		UpperCenter = 1,
-		UpperRight = 2,
-		MiddleLeft = 3,
-		MiddleCenter = 4,
-		MiddleRight = 5,
-		LowerLeft = 6,
-		LowerCenter = 7,
-		LowerRight = 8
-	}
-
-	public enum TextAlignment
-	{
-		Left = 0,
-		Center = 1,
-		Right = 2
-	}
-
-	public enum FontStyle
-	{
-		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldAndItalic = 3
-	}
-
-	public class Font : Object { }
-
-	// Legacy GUI element: drawn in screen space at its transform's x and y
-	// (0 to 1 of the screen), ordered by its z.
-	public class GUIElement : Behaviour
-	{
-		public bool HitTest(Vector3 screenPosition) { return HitTest(screenPosition, null); }
-		public virtual bool HitTest(Vector3 screenPosition, Camera camera) { return false; }
-		public Rect GetScreenRect() { return ScreenRect(); }
-		internal virtual Rect ScreenRect() { return new Rect(); }
-	}
-
-	public class GUITexture : GUIElement
+	public class GUITexture : Behaviour
 	{
 		public Texture texture;
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
-
-		internal override Rect ScreenRect()
-		{
-			Vector3 p = transform.position;
-			Vector3 s = transform.lossyScale;
-			float width = Screen.width * s.x + pixelInset.width;
-			float height = Screen.height * s.y + pixelInset.height;
-			return new Rect(Screen.width * p.x - Screen.width * s.x * 0.5f + pixelInset.x,
-				Screen.height * p.y - Screen.height * s.y * 0.5f + pixelInset.y, width, height);
-		}
-
-		public override bool HitTest(Vector3 screenPosition, Camera camera)
-		{
-			if(enabled == false || gameObject.activeInHierarchy == false) return false;
-			return ScreenRect().Contains(screenPosition);
-		}
 	}
 
-	public class GUIText : GUIElement
+	public class GUIText : Behaviour
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public Font font;
 		public int fontSize;
-		public FontStyle fontStyle;
 		public float lineSpacing = 1f;
-		public TextAnchor anchor;
-		public TextAlignment alignment;
-		public Vector2 pixelOffset;
-		public Material material = new Material((Shader)null);
-
-		internal override Rect ScreenRect()
-		{
-			Vector3 p = transform.position;
-			return new Rect(Screen.width * p.x + pixelOffset.x, Screen.height * p.y + pixelOffset.y, 0f, 0f);
-		}
 	}
 
 	public class TextMesh : Component
 	{
 		public string text = "";
 		public Color color = Color.white;
-		public Font font;
-		public int fontSize;
-		public FontStyle fontStyle;
-		public float lineSpacing = 1f;
-		public float characterSize = 1f;
-		public TextAnchor anchor;
-		public TextAlignment alignment;
 	}
 }

@@ -5,7 +5,6 @@
  *****************************************************************************/
 using System;
 using System.Collections.Generic;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
@@ -17,8 +16,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
-		public int ListenerCount { get { return listeners.Count; } }
 
 		public void Invoke()
 		{
@@ -29,9 +26,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public class UIBehaviour : MonoBehaviour { }
-
-	public class EventSystem : UIBehaviour
+	public class EventSystem : MonoBehaviour
 	{
 		private static EventSystem currentSystem;
 		private GameObject selected;
@@ -43,7 +38,6 @@ namespace UnityEngine.EventSystems
 				if(currentSystem == null) currentSystem = Object.FindObjectOfType<EventSystem>();
 				return currentSystem;
 			}
-			set { currentSystem = value; }
 		}
 
 		public GameObject currentSelectedGameObject { get { return selected; } }
@@ -55,13 +49,11 @@ namespace UnityEngine.EventSystems
 namespace UnityEngine
 {
 	public class Canvas : Behaviour { }
-
-	public class RectTransform : Transform { }
 }
 
 namespace UnityEngine.UI
 {
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
 
@@ -105,11 +97,6 @@ namespace UnityEngine.UI
 			}
 			return best;
 		}
-
-		public void Select()
-		{
-			if(EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-		}
 	}
 
 	public class Button : Selectable
@@ -117,7 +104,7 @@ namespace UnityEngine.UI
 		public Events.UnityEvent onClick = new Events.UnityEvent();
 	}
 
-	public class Graphic : UIBehaviour
+	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
 	}
@@ -125,11 +112,6 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public string text = "";
-		public Font font;
-		public int fontSize = 14;
-		public FontStyle fontStyle;
-		public float lineSpacing = 1f;
-		public TextAnchor alignment;
 	}
 
 	public class Image : Graphic
@@ -137,15 +119,8 @@ namespace UnityEngine.UI
 		public Texture texture;
 	}
 
-	public class RawImage : Graphic
-	{
-		public Texture texture;
-	}
-
 	public class InputField : Selectable
 	{
 		public string text = "";
-		public Text textComponent;
-		public Graphic placeholder;
 	}
 }
