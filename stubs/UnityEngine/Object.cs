@@ -30,8 +30,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID() { return instanceId; }
-
 		// A copy of an asset that is not a GameObject (a texture, a material).
 		internal virtual Object Duplicate()
 		{
@@ -74,26 +72,9 @@ namespace UnityEngine
 			return (T)InstantiateInternal(original, null, false, Vector3.zero, Quaternion.identity);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)InstantiateInternal(original, parent, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)InstantiateInternal(original, null, true, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)InstantiateInternal(original, parent, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original) { return InstantiateInternal(original, null, false, Vector3.zero, Quaternion.identity); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return InstantiateInternal(original, null, true, position, rotation);
 		}
 
 		private static Object InstantiateInternal(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
@@ -151,7 +132,7 @@ namespace UnityEngine
 			return clone;
 		}
 
-		// Copies the serialized (public or [SerializeField]) fields, as Unity does.
+		// Copies the serialized (public) fields, as Unity does.
 		private static void CopyFields(object source, object target, Dictionary<object, object> map)
 		{
 			Type type = source.GetType();
@@ -160,8 +141,7 @@ namespace UnityEngine
 				foreach(FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if(field.IsInitOnly || field.IsNotSerialized) continue;
-					if(field.DeclaringType.Assembly == typeof(Object).Assembly && field.IsPublic == false) continue;
-					if(field.IsPublic == false && field.GetCustomAttribute<SerializeField>() == null) continue;
+					if(field.IsPublic == false) continue;
 					field.SetValue(target, CloneValue(field.GetValue(source), map));
 				}
 				type = type.BaseType;
@@ -221,12 +201,6 @@ namespace UnityEngine
 			Engine.ScheduleDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if(obj == null) return;
-			Engine.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject gameObject = target as GameObject;
@@ -262,50 +236,10 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class SerializeField : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class HideInInspector : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class HeaderAttribute : Attribute
 	{
 		public readonly string header;
 		public HeaderAttribute(string header) { this.header = header; }
 	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class TooltipAttribute : Attribute
-	{
-		public readonly string tooltip;
-		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class RangeAttribute : Attribute
-	{
-		public readonly float min;
-		public readonly float max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class SpaceAttribute : Attribute
-	{
-		public SpaceAttribute() { }
-		public SpaceAttribute(float height) { }
-	}
-
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public class RequireComponent : Attribute
-	{
-		public RequireComponent(Type requiredComponent) { }
-	}
-}
-
-namespace UnityEngine
-{
-	[System.AttributeUsage(System.AttributeTargets.Class)]
-	public class ExecuteInEditMode : System.Attribute { }
 }
