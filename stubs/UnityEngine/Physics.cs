@@ -20,35 +20,19 @@ namespace UnityEngine
 
 		public Collider collider { get { return hitCollider; } }
 		public Transform transform { get { return hitCollider != null ? hitCollider.transform : null; } }
-		public Rigidbody rigidbody { get { return hitCollider != null ? hitCollider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		internal Collider thisColliderInternal;
-		internal Collider otherColliderInternal;
-		public Collider thisCollider { get { return thisColliderInternal; } }
-		public Collider otherCollider { get { return otherColliderInternal; } }
 	}
 
 	public class Collision
 	{
 		public ContactPoint[] contacts;
 		public Collider collider;
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 		public Vector3 relativeVelocity;
-	}
-
-	public enum ForceMode
-	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
 	}
 
 	public class Collider : Component
@@ -113,15 +97,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal virtual bool Contains(Vector3 point)
-		{
-			Vector3 center, half;
-			Quaternion rotation;
-			GetBox(out center, out rotation, out half);
-			Vector3 local = Quaternion.Inverse(rotation) * (point - center);
-			return Math.Abs(local.x) <= half.x && Math.Abs(local.y) <= half.y && Math.Abs(local.z) <= half.z;
-		}
-
 		// The world axis-aligned bounds, for overlap tests.
 		public Bounds bounds
 		{
@@ -161,11 +136,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-	}
+	public class MeshCollider : Collider { }
 
 	public class SphereCollider : Collider
 	{
@@ -209,11 +180,6 @@ namespace UnityEngine
 			hit.hitCollider = this;
 			return true;
 		}
-
-		internal override bool Contains(Vector3 point)
-		{
-			return (point - transform.TransformPoint(center)).magnitude <= WorldRadius;
-		}
 	}
 
 	public class CapsuleCollider : Collider
@@ -234,27 +200,18 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity = Vector3.zero;
-		public Vector3 angularVelocity = Vector3.zero;
 		public bool isKinematic;
 		public bool useGravity = true;
 		public float mass = 1f;
-		public float drag;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Quaternion rotation { get { return transform.rotation; } }
 
-		public void MovePosition(Vector3 position) { transform.position = position; }
 		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
-		public void AddForce(Vector3 force, ForceMode mode)
+		public void AddForce(Vector3 force)
 		{
 			if(isKinematic == true) return;
-			if(mode == ForceMode.Force) velocity += force / mass * Time.fixedDeltaTime;
-			else if(mode == ForceMode.Acceleration) velocity += force * Time.fixedDeltaTime;
-			else if(mode == ForceMode.Impulse) velocity += force / mass;
-			else velocity += force;
+			velocity += force / mass * Time.fixedDeltaTime;
 		}
 	}
 
@@ -290,12 +247,7 @@ namespace UnityEngine
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
-		public static bool Raycast(Ray ray, float maxDistance) { RaycastHit hit; return Raycast(ray.origin, ray.direction, out hit, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { RaycastHit hit; return Raycast(origin, direction, out hit, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit hit; return Raycast(origin, direction, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
@@ -314,20 +266,6 @@ namespace UnityEngine
 				}
 			}
 			return found;
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity); }
-
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
-		{
-			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach(Collider collider in Colliders())
-			{
-				if(collider.gameObject.layer == IgnoreRaycastLayer) continue;
-				RaycastHit hit;
-				if(collider.Raycast(ray, maxDistance, out hit) == true) hits.Add(hit);
-			}
-			return hits.ToArray();
 		}
 
 		// One fixed step: move the bodies, then report the contacts.
@@ -423,8 +361,6 @@ namespace UnityEngine
 			ContactPoint contact = new ContactPoint();
 			contact.normal = ContactNormal(own, other, out depth);
 			contact.point = own.ClosestPoint(other.bounds.center);
-			contact.thisColliderInternal = own;
-			contact.otherColliderInternal = other;
 			collision.contacts = new ContactPoint[] { contact };
 			Rigidbody body = own.attachedRigidbody;
 			if(body != null) collision.relativeVelocity = body.velocity;
