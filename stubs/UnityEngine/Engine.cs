@@ -154,7 +154,6 @@ namespace UnityEngine
 			}
 
 			RunDestroys();
-			Time.frameCount++;
 			Input.EndFrame();
 
 			if(pendingScene >= 0)

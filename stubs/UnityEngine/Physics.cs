@@ -24,15 +24,12 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point;
 		public Vector3 normal;
 	}
 
 	public class Collision
 	{
 		public ContactPoint[] contacts;
-		public Collider collider;
-		public Vector3 relativeVelocity;
 	}
 
 	public class Collider : Component
@@ -113,12 +110,6 @@ namespace UnityEngine
 				}
 				return b;
 			}
-		}
-
-		public Vector3 ClosestPoint(Vector3 position)
-		{
-			Bounds b = bounds;
-			return Vector3.Min(Vector3.Max(position, b.min), b.max);
 		}
 	}
 
@@ -357,13 +348,9 @@ namespace UnityEngine
 		{
 			float depth;
 			Collision collision = new Collision();
-			collision.collider = other;
 			ContactPoint contact = new ContactPoint();
 			contact.normal = ContactNormal(own, other, out depth);
-			contact.point = own.ClosestPoint(other.bounds.center);
 			collision.contacts = new ContactPoint[] { contact };
-			Rigidbody body = own.attachedRigidbody;
-			if(body != null) collision.relativeVelocity = body.velocity;
 			return collision;
 		}
 

@@ -14,19 +14,13 @@ namespace UnityEngine
 	{
 		public static float deltaTime = Engine.FrameTime;
 		public static float time;
-		public static int frameCount;
-		public static float timeScale = 1f;
 
 		public static float fixedDeltaTime { get { return Engine.FrameTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float realtimeSinceStartup { get { return time; } }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
 
 		internal static void Reset()
 		{
 			deltaTime = Engine.FrameTime;
 			time = 0f;
-			frameCount = 0;
 		}
 	}
 
@@ -36,22 +30,11 @@ namespace UnityEngine
 		public static int height = 720;
 	}
 
-	public enum RuntimePlatform
-	{
-		LinuxPlayer = 13
-	}
-
 	public static class Application
 	{
 		// Set by the host: where saves go, and where Resources.Load reads.
 		public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
 		public static string resourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-
-		public static bool quitRequested;
-		public static void Quit() { quitRequested = true; }
 	}
 
 	public static class SystemInfo
@@ -76,13 +59,10 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine(message); }
 		public static void LogException(Exception exception) { Console.WriteLine(exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
@@ -96,7 +76,6 @@ namespace UnityEngine
 
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
-		public static float value { get { return (float)generator.NextDouble(); } }
 	}
 
 	public class TextAsset : Object
@@ -104,7 +83,6 @@ namespace UnityEngine
 		private string content;
 		public TextAsset(string text) { content = text; }
 		public string text { get { return content; } }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
 	}
 
 	public static class Resources
