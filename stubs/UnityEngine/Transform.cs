@@ -2,18 +2,11 @@
  * Engine stand-in (not Unity): Transform with parent and children, world and
  * local position, rotation and scale.
  *****************************************************************************/
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space
-	{
-		World = 0,
-		Self = 1
-	}
-
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		private Transform parentTransform;
 		private List<Transform> children = new List<Transform>();
@@ -49,19 +42,12 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		public int GetSiblingIndex() { return parentTransform != null ? parentTransform.children.IndexOf(this) : 0; }
-
 		public void SetSiblingIndex(int index)
 		{
 			if(parentTransform == null) return;
 			parentTransform.children.Remove(this);
 			parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
 		}
-
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-		public void SetParent(Transform p) { SetParent(p, true); }
 
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -100,32 +86,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public Transform Find(string n)
-		{
-			string[] parts = n.Split('/');
-			Transform current = this;
-			foreach(string part in parts)
-			{
-				Transform next = null;
-				foreach(Transform child in current.children)
-				{
-					if(child.name == part) { next = child; break; }
-				}
-				if(next == null) return null;
-				current = next;
-			}
-			return current;
-		}
-
-		public Transform FindChild(string n) { return Find(n); }
-
-		public void DetachChildren()
-		{
-			foreach(Transform child in children.ToArray()) child.SetParent(null, true);
-		}
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
 		// --- World values ---
 
 		public Vector3 position
@@ -151,28 +111,19 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
 		}
 
 		public Vector3 right
 		{
 			get { return rotation * Vector3.right; }
-			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		}
 
 		public Vector3 up
 		{
 			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		}
 
 		public Vector3 TransformPoint(Vector3 point)
@@ -188,40 +139,12 @@ namespace UnityEngine
 			return new Vector3(Divide(p.x, localScale.x), Divide(p.y, localScale.y), Divide(p.z, localScale.z));
 		}
 
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
-		public Vector3 TransformVector(Vector3 vector) { return TransformPoint(vector) - TransformPoint(Vector3.zero); }
-
 		// --- Movement ---
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			if(relativeTo == Space.World) position += translation;
-			else position += TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-		public void Rotate(Vector3 eulers, Space relativeTo)
+		public void Rotate(Vector3 eulers)
 		{
 			Quaternion change = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-			if(relativeTo == Space.Self) localRotation = localRotation * change;
-			else rotation = rotation * (Quaternion.Inverse(rotation) * change * rotation);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			if(relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+			localRotation = localRotation * change;
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -229,15 +152,6 @@ namespace UnityEngine
 			Quaternion change = Quaternion.AngleAxis(angle, axis);
 			position = point + change * (position - point);
 			rotation = change * rotation;
-		}
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 direction = worldPosition - position;
-			if(direction.sqrMagnitude > 1E-10f) rotation = Quaternion.LookRotation(direction, worldUp);
 		}
 
 		// --- Components below and above ---
