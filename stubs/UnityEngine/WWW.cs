@@ -18,18 +18,15 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		private static readonly HttpClient client = new HttpClient() { Timeout = TimeSpan.FromSeconds(10) };
 		private Task task;
 		private string responseText = "";
 		private string responseError;
 
-		public WWW(string url) : this(url, (WWWForm)null) { }
-
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			task = Task.Run(async () =>
 			{
 				try
@@ -47,14 +44,8 @@ namespace UnityEngine
 			});
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return task.IsCompleted; } }
 		public string text { get { return isDone ? responseText : ""; } }
 		public string error { get { return isDone ? responseError : null; } }
-
-		// Blocks until the answer is in; for hosts and tests.
-		public void Wait() { task.Wait(); }
-
-		public void Dispose() { }
 	}
 }
