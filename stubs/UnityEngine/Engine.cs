@@ -93,14 +93,9 @@ namespace UnityEngine
 			activeScene = buildIndex;
 			Action builder;
 			if(sceneBuilders.TryGetValue(buildIndex, out builder) == true) builder();
-			foreach(GameObject gameObject in LiveObjects())
+			foreach(MonoBehaviour behaviour in ActiveComponents<MonoBehaviour>())
 			{
-				if(gameObject.activeInHierarchy == false) continue;
-				foreach(Component component in gameObject.Components.ToArray())
-				{
-					MonoBehaviour behaviour = component as MonoBehaviour;
-					if(behaviour != null && behaviour.destroyed == false) Send(behaviour, "OnLevelWasLoaded", buildIndex);
-				}
+				if(behaviour.destroyed == false) Send(behaviour, "OnLevelWasLoaded", buildIndex);
 			}
 		}
 
@@ -123,7 +118,7 @@ namespace UnityEngine
 			Input.BeginFrame();
 			Time.deltaTime = FrameTime;
 
-			foreach(MonoBehaviour behaviour in Behaviours())
+			foreach(MonoBehaviour behaviour in ActiveComponents<MonoBehaviour>())
 			{
 				if(behaviour.started == false && behaviour.awakened == true && behaviour.enabled == true)
 				{
@@ -132,26 +127,17 @@ namespace UnityEngine
 				}
 			}
 
-			foreach(MonoBehaviour behaviour in Behaviours())
-			{
-				if(behaviour.started == true && behaviour.enabled == true) Send(behaviour, "FixedUpdate");
-			}
+			SendToStarted("FixedUpdate");
 			Physics.Simulate(FrameTime);
 
 			Input.SendMouseEvents();
 
-			foreach(MonoBehaviour behaviour in Behaviours())
-			{
-				if(behaviour.started == true && behaviour.enabled == true) Send(behaviour, "Update");
-			}
+			SendToStarted("Update");
 
 			Time.time += FrameTime;
 			RunCoroutines();
 
-			foreach(MonoBehaviour behaviour in Behaviours())
-			{
-				if(behaviour.started == true && behaviour.enabled == true) Send(behaviour, "LateUpdate");
-			}
+			SendToStarted("LateUpdate");
 
 			RunDestroys();
 			Input.EndFrame();
@@ -164,19 +150,29 @@ namespace UnityEngine
 			}
 		}
 
-		private static List<MonoBehaviour> Behaviours()
+		// Sends a frame message to every started, enabled behaviour.
+		private static void SendToStarted(string message)
 		{
-			List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+			foreach(MonoBehaviour behaviour in ActiveComponents<MonoBehaviour>())
+			{
+				if(behaviour.started == true && behaviour.enabled == true) Send(behaviour, message);
+			}
+		}
+
+		// The components of type T on the active live objects, in creation order.
+		internal static List<T> ActiveComponents<T>() where T : Component
+		{
+			List<T> found = new List<T>();
 			foreach(GameObject gameObject in LiveObjects())
 			{
 				if(gameObject.activeInHierarchy == false) continue;
 				foreach(Component component in gameObject.Components)
 				{
-					MonoBehaviour behaviour = component as MonoBehaviour;
-					if(behaviour != null && behaviour.destroyed == false) behaviours.Add(behaviour);
+					T typed = component as T;
+					if(typed != null && component.destroyed == false) found.Add(typed);
 				}
 			}
-			return behaviours;
+			return found;
 		}
 
 		// The live objects of the scene (and those kept on load), in creation order.
@@ -316,7 +312,7 @@ namespace UnityEngine
 
 		private static void RunCoroutines()
 		{
-			foreach(MonoBehaviour behaviour in Behaviours())
+			foreach(MonoBehaviour behaviour in ActiveComponents<MonoBehaviour>())
 			{
 				foreach(Coroutine coroutine in behaviour.coroutines.ToArray())
 				{

@@ -107,22 +107,11 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { return ownTransform.GetComponentInChildren<T>(); }
 		public T GetComponentInParent<T>() { return ownTransform.GetComponentInParent<T>(); }
 
-		// Called on a clone or a built object once its hierarchy is complete.
-		internal void Revive(bool live)
+		// Called on a clone once its hierarchy is complete.
+		internal void Revive()
 		{
-			if(live == false)
-			{
-				MarkAsset(this);
-				return;
-			}
 			Engine.RegisterHierarchy(this);
 			if(activeInHierarchy == true) Engine.AwakeHierarchy(this);
-		}
-
-		private static void MarkAsset(GameObject gameObject)
-		{
-			gameObject.isAsset = true;
-			for(int i = 0; i < gameObject.transform.childCount; i++) MarkAsset(gameObject.transform.GetChild(i).gameObject);
 		}
 
 		// --- Messages ---
@@ -159,11 +148,8 @@ namespace UnityEngine
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			foreach(GameObject gameObject in Engine.LiveObjects())
-			{
-				if(gameObject.tag == tag && gameObject.activeInHierarchy == true) return gameObject;
-			}
-			return null;
+			GameObject[] found = FindGameObjectsWithTag(tag);
+			return found.Length > 0 ? found[0] : null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -69,15 +69,15 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)InstantiateInternal(original, null, false, Vector3.zero, Quaternion.identity);
+			return (T)InstantiateInternal(original, false, Vector3.zero, Quaternion.identity);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return (T)InstantiateInternal(original, null, true, position, rotation);
+			return (T)InstantiateInternal(original, true, position, rotation);
 		}
 
-		private static Object InstantiateInternal(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
+		private static Object InstantiateInternal(Object original, bool placed, Vector3 position, Quaternion rotation)
 		{
 			if(original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject sourceObject = original as GameObject;
@@ -92,7 +92,6 @@ namespace UnityEngine
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject clone = CloneHierarchy(sourceObject, map);
 			clone.name = sourceObject.name + "(Clone)";
-			if(parent != null) clone.transform.SetParent(parent, false);
 			foreach(KeyValuePair<object, object> pair in map)
 			{
 				// The transforms' local values came with the hierarchy.
@@ -104,7 +103,7 @@ namespace UnityEngine
 				clone.transform.position = position;
 				clone.transform.rotation = rotation;
 			}
-			clone.Revive(parent == null || parent.gameObject.isAsset == false);
+			clone.Revive();
 			if(sourceComponent != null) return (Object)map[sourceComponent];
 			return clone;
 		}
@@ -208,31 +207,15 @@ namespace UnityEngine
 			if(gameObject != null) gameObject.transform.root.gameObject.keptOnLoad = true;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
+		public static T FindObjectOfType<T>() where T : Component
 		{
-			foreach(GameObject gameObject in Engine.LiveObjects())
-			{
-				if(gameObject.activeInHierarchy == false) continue;
-				foreach(Component component in gameObject.Components)
-				{
-					if(component is T) return component as T;
-				}
-			}
-			return null;
+			List<T> found = Engine.ActiveComponents<T>();
+			return found.Count > 0 ? found[0] : null;
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Object
+		public static T[] FindObjectsOfType<T>() where T : Component
 		{
-			List<T> found = new List<T>();
-			foreach(GameObject gameObject in Engine.LiveObjects())
-			{
-				if(gameObject.activeInHierarchy == false) continue;
-				foreach(Component component in gameObject.Components)
-				{
-					if(component is T) found.Add(component as T);
-				}
-			}
-			return found.ToArray();
+			return Engine.ActiveComponents<T>().ToArray();
 		}
 	}
 

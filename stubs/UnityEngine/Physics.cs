@@ -223,17 +223,7 @@ namespace UnityEngine
 
 		private static List<Collider> Colliders()
 		{
-			List<Collider> colliders = new List<Collider>();
-			foreach(GameObject gameObject in Engine.LiveObjects())
-			{
-				if(gameObject.activeInHierarchy == false) continue;
-				foreach(Component component in gameObject.Components)
-				{
-					Collider collider = component as Collider;
-					if(collider != null && collider.Active == true) colliders.Add(collider);
-				}
-			}
-			return colliders;
+			return Engine.ActiveComponents<Collider>().FindAll(collider => collider.Active == true);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }

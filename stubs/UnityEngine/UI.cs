@@ -62,16 +62,7 @@ namespace UnityEngine.UI
 		{
 			get
 			{
-				List<Selectable> all = new List<Selectable>();
-				foreach(GameObject gameObject in Engine.LiveObjects())
-				{
-					if(gameObject.activeInHierarchy == false) continue;
-					foreach(Selectable selectable in gameObject.GetComponents<Selectable>())
-					{
-						if(selectable.enabled == true) all.Add(selectable);
-					}
-				}
-				return all;
+				return Engine.ActiveComponents<Selectable>().FindAll(selectable => selectable.enabled == true);
 			}
 		}
 
