@@ -201,8 +201,7 @@ null
 			host.Run(1f);
 			Assert.Equal("FIRST PAGE./One", Shows(right));
 			Assert.Equal("PageOne", voice.clip.name);
-			MiniGameScene.ClickText(host, "LEAVE");
-			Assert.True(host.RunUntil(() => game.GetInterface() == null, 3f));
+			Assert.True(MiniGameScene.Leave(host, game));
 			Assert.Null(Shows(right));
 			Assert.Null(Shows(left));
 		}

@@ -277,10 +277,8 @@ null
 			Assert.True(MiniGameScene.Talk(host, game));
 			MiniGameScene.ClickText(host, "BLUE");
 			MiniGameScene.ClickAt(host, GameObject.Find("Roof").transform.position);
-			MiniGameScene.ClickText(host, "LEAVE");
-			Assert.True(host.RunUntil(() => game.GetInterface() == null, 3f));
-			UnityEngine.SceneManagement.SceneManager.LoadScene(1);
-			host.Run(0.5f);
+			Assert.True(MiniGameScene.Leave(host, game));
+			MiniGameScene.Reload(host);
 			Assert.Equal("plainColorBlueMat", GameObject.Find("Roof").GetComponent<Renderer>().material.name);
 			Assert.NotEqual("plainColorBlueMat", GameObject.Find("Wall").GetComponent<Renderer>().material.name);
 		}
@@ -353,10 +351,8 @@ null
 			MiniGameControllerMaterials game = EnterMaterials(host);
 			Assert.True(MiniGameScene.Talk(host, game));
 			MiniGameScene.ClickText(host, "TINTA VERMELHA");
-			MiniGameScene.ClickText(host, "LEAVE");
-			Assert.True(host.RunUntil(() => game.GetInterface() == null, 3f));
-			UnityEngine.SceneManagement.SceneManager.LoadScene(1);
-			host.Run(0.5f);
+			Assert.True(MiniGameScene.Leave(host, game));
+			MiniGameScene.Reload(host);
 			Assert.Equal("HouseRed", GameObject.Find("House").GetComponent<Renderer>().material.name);
 			Assert.True(GameObject.Find("Gnome").GetComponent<Animator>().GetBool(host.scene.gameController.GetHashIDs().happyBool));
 		}

@@ -250,10 +250,8 @@ null
 			Assert.True(host.RunUntil(() => Sounding("Red"), 0.5f));
 			Assert.True(host.RunUntil(() => Sounding("Green"), 1.5f));
 			Assert.DoesNotContain("Blue reacted", host.Log.Substring(played));
-			MiniGameScene.ClickText(host, "LEAVE");
-			Assert.True(host.RunUntil(() => game.GetInterface() == null, 3f));
-			UnityEngine.SceneManagement.SceneManager.LoadScene(1);
-			host.Run(0.5f);
+			Assert.True(MiniGameScene.Leave(host, game));
+			MiniGameScene.Reload(host);
 			Assert.True(MiniGameScene.Talk(host, GameObject.Find("MiniGameControllerGeniusReverse").GetComponent<MiniGameController>()));
 			Assert.Contains("RED -    - GREEN.", MiniGameScene.Shown());
 		}

@@ -85,6 +85,20 @@ public static class MiniGameScene
 		});
 	}
 
+	// The player leaves the game through its exit balloon: true once its interface is gone.
+	public static bool Leave(Host host, MiniGameController game)
+	{
+		ClickText(host, "LEAVE");
+		return host.RunUntil(() => game.GetInterface() == null, 3f);
+	}
+
+	// The scene is loaded anew (its games recognized again with their saved states).
+	public static void Reload(Host host)
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene(1);
+		host.Run(0.5f);
+	}
+
 	// The player clicks the NPC, walks up to it and talks: true once the game's interface is open
 	// (its balloons opened within a second).
 	public static bool Talk(Host host, MiniGameController game)

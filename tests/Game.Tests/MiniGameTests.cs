@@ -134,8 +134,7 @@ null
 			Assert.Contains(Engine.LiveObjects(), o => o.GetComponent<AudioSource>() != null && o.GetComponent<AudioSource>().isPlaying == true && o.GetComponent<AudioSource>().clip.name == "Speech");
 			MiniGameScene.ClickText(host, "NOTHING RIGHT YET.");
 			Assert.Contains(Engine.LiveObjects(), o => o.GetComponent<AudioSource>() != null && o.GetComponent<AudioSource>().isPlaying == true && o.GetComponent<AudioSource>().clip.name == "Status");
-			MiniGameScene.ClickText(host, "LEAVE");
-			Assert.True(host.RunUntil(() => game.GetInterface() == null, 3f));
+			Assert.True(MiniGameScene.Leave(host, game));
 			Assert.False(game.GetCompleted());
 			MiniGameScene.ClickAt(host, new Vector3(-2f, 0f, 1f));
 			Assert.NotNull(Host.Find<TargetMarker>("TargetMarker"));
@@ -331,11 +330,9 @@ null
 			});
 			Assert.Null(game.loaded);
 			Assert.True(MiniGameScene.Talk(host, game));
-			MiniGameScene.ClickText(host, "LEAVE");
-			Assert.True(host.RunUntil(() => game.GetInterface() == null, 3f));
+			Assert.True(MiniGameScene.Leave(host, game));
 			Assert.True(File.Exists(Path.Combine(host.dataPath, GameController.FILE_NAME_MINIGAMES)));
-			UnityEngine.SceneManagement.SceneManager.LoadScene(1);
-			host.Run(0.5f);
+			MiniGameScene.Reload(host);
 			Assert.Equal(100, game.loaded.id);
 		}
 	}
