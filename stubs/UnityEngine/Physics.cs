@@ -253,15 +253,13 @@ namespace UnityEngine
 		internal static void Simulate(float step)
 		{
 			List<Collider> colliders = Colliders();
-			foreach(GameObject gameObject in Engine.LiveObjects())
+			foreach(Rigidbody body in Engine.ActiveComponents<Rigidbody>())
 			{
-				if(gameObject.activeInHierarchy == false) continue;
-				Rigidbody body = gameObject.GetComponent<Rigidbody>();
-				if(body == null || body.isKinematic == true) continue;
+				if(body.isKinematic == true) continue;
 				if(body.useGravity == true) body.velocity += gravity * step;
 				Vector3 move = body.velocity * step;
 				body.transform.position = body.transform.position + move;
-				Collider own = gameObject.GetComponent<Collider>();
+				Collider own = body.GetComponent<Collider>();
 				if(own != null && own.isTrigger == false) Resolve(body, own, colliders);
 			}
 
