@@ -123,10 +123,17 @@ public class StartScene
 	// Scene 1: an empty world scene, with only the ground to stand on.
 	public void BuildEmptyWorld()
 	{
+		Ground(Vector3.zero, 100f, 100f);
+	}
+
+	// A flat box of ground whose top is at y = 0.
+	public static GameObject Ground(Vector3 center, float width, float depth)
+	{
 		GameObject ground = new GameObject("Ground");
 		ground.AddComponent<BoxCollider>();
-		ground.transform.position = new Vector3(0f, -0.5f, 0f);
-		ground.transform.localScale = new Vector3(100f, 1f, 100f);
+		ground.transform.position = new Vector3(center.x, -0.5f, center.z);
+		ground.transform.localScale = new Vector3(width, 1f, depth);
+		return ground;
 	}
 
 	// The active component on an object of the given name (a clone's name ends in "(Clone)").

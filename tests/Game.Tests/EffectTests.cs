@@ -6,7 +6,7 @@ public class EffectTests
 {
 	static void Floor()
 	{
-		WorldScene.Ground(Vector3.zero, 80f, 80f);
+		StartScene.Ground(Vector3.zero, 80f, 80f);
 		WorldScene.Provider(p => p.GetComponent<CameraPropertySetProvider>().commonCullingDistance = 12f);
 		WorldScene.WayPoints(new Vector3(0f, 1f, 0f), new Vector3(0f, 1f, 8f));
 	}

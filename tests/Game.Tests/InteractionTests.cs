@@ -31,7 +31,7 @@ public class InteractionTests
 	// away to the left.
 	private static GameObject World(Action<InteractionController> configureNpc, Action<GameObject> configureProvider = null, params Type[] providerComponents)
 	{
-		WorldScene.Ground(Vector3.zero, 40f, 40f);
+		StartScene.Ground(Vector3.zero, 40f, 40f);
 		WorldScene.Provider(configureProvider, providerComponents);
 		return WorldScene.Live("Npc", npc =>
 		{
@@ -235,7 +235,7 @@ public class InteractionTests
 		{
 			host.EnterWorld(() =>
 			{
-				WorldScene.Ground(Vector3.zero, 40f, 40f);
+				StartScene.Ground(Vector3.zero, 40f, 40f);
 				Icons(WorldScene.Provider(null, typeof(LocalInterface)));
 				WorldScene.Live("Paint", o =>
 				{

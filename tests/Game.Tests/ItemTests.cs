@@ -14,7 +14,7 @@ public class ItemTests
 	{
 		return () =>
 		{
-			WorldScene.Ground(Vector3.zero, 20f, 20f);
+			StartScene.Ground(Vector3.zero, 20f, 20f);
 			WorldScene.Provider(null);
 			if(extra != null) extra();
 		};

@@ -10,7 +10,7 @@ public class MechanismTests
 	// A flat world with two waypoints, as each test's scene starts.
 	static void Floor()
 	{
-		WorldScene.Ground(Vector3.zero, 60f, 60f);
+		StartScene.Ground(Vector3.zero, 60f, 60f);
 		WorldScene.Provider(null);
 		WorldScene.WayPoints(new Vector3(0f, 1f, 0f), new Vector3(0f, 1f, 8f));
 	}

@@ -79,7 +79,7 @@ public static class MiniGameScene
 	{
 		return host.EnterWorld(() =>
 		{
-			WorldScene.Ground(Vector3.zero, 20f, 20f);
+			StartScene.Ground(Vector3.zero, 20f, 20f);
 			WorldScene.Provider(provider, providerComponents);
 			build();
 		});

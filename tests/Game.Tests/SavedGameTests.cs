@@ -16,7 +16,7 @@ public class SavedGameTests
 	// A world scene: its music, and two entrances (codes 3 and 0) apart from each other.
 	private static void World()
 	{
-		WorldScene.Ground(Vector3.zero, 40f, 40f);
+		StartScene.Ground(Vector3.zero, 40f, 40f);
 		WorldScene.Provider(provider => provider.GetComponent<AudioClipProvider>().audioClip = AudioClip.Create("SceneMusic", 30f), typeof(AudioClipProvider));
 		Entrance(3, new Vector3(8f, 1f, 8f));
 		Entrance(0, new Vector3(-8f, 1f, -8f));

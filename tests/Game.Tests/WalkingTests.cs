@@ -12,7 +12,7 @@ public class WalkingTests
 
 	private static void World()
 	{
-		WorldScene.Ground(Vector3.zero, 40f, 40f);
+		StartScene.Ground(Vector3.zero, 40f, 40f);
 		WorldScene.Box("Wall", new Vector3(0f, 0f, 5f), new Vector3(10f, 1f, 1f));
 		WorldScene.Box("Tower", new Vector3(0f, 0f, 14f), new Vector3(2f, 3f, 2f));
 		WorldScene.WayPoints(new Vector3(-1f, 0.5f, -2f), new Vector3(7.5f, 0.5f, 1f), new Vector3(7.5f, 0.5f, 9f), new Vector3(1f, 0.5f, 11f));
@@ -137,7 +137,7 @@ public class WalkingTests
 			host.Start().scene.playerModel.GetComponent<PlayerController>().hasDirectionKeys = true;
 			PlayerController player = host.EnterWorld(() =>
 			{
-				WorldScene.Ground(Vector3.zero, 6f, 6f);
+				StartScene.Ground(Vector3.zero, 6f, 6f);
 				WorldScene.Box("Below", new Vector3(0f, -9f, 0f), new Vector3(40f, 1f, 40f));
 			});
 			Animator animator = player.GetComponent<Animator>();

@@ -16,15 +16,6 @@ public static class WorldScene
 		return gameObject;
 	}
 
-	// A flat box of ground whose top is at y = 0.
-	public static GameObject Ground(Vector3 center, float width, float depth)
-	{
-		GameObject ground = Live("Ground", null, typeof(BoxCollider));
-		ground.transform.position = new Vector3(center.x, -0.5f, center.z);
-		ground.transform.localScale = new Vector3(width, 1f, depth);
-		return ground;
-	}
-
 	// A solid box standing on the ground.
 	public static GameObject Box(string name, Vector3 position, Vector3 size)
 	{
