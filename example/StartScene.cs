@@ -256,6 +256,10 @@ public class StartScene
 		player.targetMarkerModel = Model("TargetMarker", typeof(LineRenderer), typeof(TargetMarker));
 		player.rightFootSounds = new AudioClip[] { AudioClip.Create("StepRight", 0.2f) };
 		player.leftFootSounds = new AudioClip[] { AudioClip.Create("StepLeft", 0.2f) };
+		// The run clip's foot events, on HashIDs' runningBool.
+		Animator animator = model.GetComponent<Animator>();
+		animator.AddClipEvent(Animator.StringToHash("Running"), 0.6f, 0.15f, "RightFootLanding");
+		animator.AddClipEvent(Animator.StringToHash("Running"), 0.6f, 0.45f, "LeftFootLanding");
 		return model;
 	}
 

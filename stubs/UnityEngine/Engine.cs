@@ -3,9 +3,9 @@
  * test) registers scene builders, feeds the input device and calls Step()
  * once a frame. A frame: Start for new behaviours, the fixed step
  * (FixedUpdate, Rigidbody velocities, triggers and collisions), OnMouse*,
- * Update, coroutines, LateUpdate, end-of-frame destroys, then a requested
- * scene load. Unity's messages are sent by name through reflection
- * on the most-derived type, as Unity does.
+ * Update, coroutines, animators' clip events, LateUpdate, end-of-frame
+ * destroys, then a requested scene load. Unity's messages are sent by name
+ * through reflection on the most-derived type, as Unity does.
  *****************************************************************************/
 using System;
 using System.Collections;
@@ -136,6 +136,11 @@ namespace UnityEngine
 
 			Time.time += FrameTime;
 			RunCoroutines();
+
+			foreach(Animator animator in ActiveComponents<Animator>())
+			{
+				if(animator.enabled == true) animator.Advance(FrameTime);
+			}
 
 			SendToStarted("LateUpdate");
 

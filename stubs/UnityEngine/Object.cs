@@ -92,7 +92,7 @@ namespace UnityEngine
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject clone = CloneHierarchy(sourceObject, map);
 			clone.name = sourceObject.name + "(Clone)";
-			foreach(KeyValuePair<object, object> pair in map)
+			foreach(KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
 			{
 				// The transforms' local values came with the hierarchy.
 				Component componentClone = pair.Value as Component;

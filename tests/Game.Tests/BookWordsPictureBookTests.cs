@@ -243,11 +243,13 @@ null
 			.OrderBy(o => Camera.main.WorldToScreenPoint(o.transform.position).x).Select(o => o.GetComponent<TextMesh>().text == "" ? "_" : o.GetComponent<TextMesh>().text));
 	}
 
-	// The player finds the word the display shows and clicks the block showing each hidden letter.
+	// The player finds the word the display and the blocks show (four blocks hold the letters of
+	// one word only) and clicks the block showing each hidden letter.
 	private static string FindHiddenLetters(Host host)
 	{
 		string shown = Displayed();
-		string word = Words.Single(w => w.Length == shown.Length && Enumerable.Range(0, w.Length).All(i => shown[i] == '_' || shown[i] == w[i]));
+		string[] onBlocks = Enumerable.Range(0, 4).Select(b => Shows(GameObject.Find("Block" + b))).ToArray();
+		string word = Words.Single(w => w.Length == shown.Length && Enumerable.Range(0, w.Length).All(i => shown[i] == w[i] || (shown[i] == '_' && onBlocks.Contains(w[i].ToString()))));
 		for(int i = 0; i < word.Length; i++)
 		{
 			if(shown[i] != '_') continue;

@@ -6,8 +6,8 @@ using Xunit;
 public class WalkingTests
 {
 	// Ground, a low wall in front of the player, a tower behind it, a waypoint chain round the
-	// wall's right end (nodes 0..3), an NPC with its round (nodes 4, 5), and a zone on the left
-	// that is both a camera zone and grass.
+	// wall's right end (nodes 0..3), an NPC with its round (nodes 4, 5), a camera zone on the left
+	// and grass on the right.
 	private static GameObject npc;
 
 	private static void World()
@@ -33,7 +33,9 @@ public class WalkingTests
 		}, typeof(BoxCollider), typeof(CameraManipulator));
 		WorldScene.Live("Grass", o =>
 		{
-			Zone(o);
+			o.transform.position = new Vector3(13f, 1f, 0f);
+			o.transform.localScale = new Vector3(14f, 2f, 40f);
+			o.GetComponent<BoxCollider>().isTrigger = true;
 			o.tag = "TerrainSoundProvider";
 			o.GetComponent<TerrainSoundProvider>().rightFootSounds = new AudioClip[] { AudioClip.Create("GrassRight", 0.2f) };
 		}, typeof(BoxCollider), typeof(TerrainSoundProvider));
@@ -157,24 +159,23 @@ public class WalkingTests
 	}
 
 	[Fact]
-	public void FootstepsPlayThePlayersClipsAndTheGrassOnesOnGrass()
+	public void FootstepsSoundInTurnWhileThePlayerRunsAndTheGrassOnesOnGrass()
 	{
 		using(Host host = new Host())
 		{
 			PlayerController player = host.Start().EnterWorld(World);
 			AudioSource[] feet = player.GetComponents<AudioSource>();
-			host.Run(0.5f);
-			player.RightFootLanding();
-			player.LeftFootLanding();
+			Func<bool> sounding = () => feet[0].isPlaying || feet[1].isPlaying;
+			Assert.False(host.RunUntil(sounding, 1f));
+			ClickAt(new Vector3(16f, 0f, 3f));
+			Assert.True(host.RunUntil(() => feet[0].isPlaying && feet[1].isPlaying == false, 1f));
 			Assert.Equal("StepRight", feet[0].clip.name);
+			Assert.True(host.RunUntil(() => feet[1].isPlaying && feet[0].isPlaying == false, 1f));
 			Assert.Equal("StepLeft", feet[1].clip.name);
-			Assert.True(feet[0].isPlaying && feet[1].isPlaying);
-			WalkTo(host, player, new Vector3(-4f, 0f, 2f));
-			player.RightFootLanding();
-			Assert.Equal("GrassRight", feet[0].clip.name);
-			WalkTo(host, player, new Vector3(3f, 0f, 1f));
-			player.RightFootLanding();
-			Assert.Equal("StepRight", feet[0].clip.name);
+			Assert.True(host.RunUntil(() => feet[0].isPlaying && feet[0].clip.name == "GrassRight", 1f));
+			Assert.True(host.RunUntil(() => player.GetComponent<Rigidbody>().velocity.magnitude < 0.1f));
+			host.Run(0.2f);
+			Assert.False(host.RunUntil(sounding, 1f));
 		}
 	}
 
