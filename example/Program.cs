@@ -3,12 +3,13 @@
  * frame loop at a fixed 1/60 s and feeds input read from standard input, one
  * command a line:
  *   wait N                     run N seconds of frames
- *   click <button name>        press a UI button (its prefab name, e.g. Play)
- *   type <input name> <text>   set an input field's text (NameInput, PasswordInput)
+ *   click <button name>        select and press a UI button (its prefab name, e.g. Play)
+ *   type <input name> <text>   select an input field and set its text (NameInput, PasswordInput)
  *   mouse X Y                  move the mouse to a screen point
  *   press                      left click at the mouse
  *   key <name>                 a key (Tab, LeftShift...) or a button (Up, Down, Left, Right)
- *   screen                     print the active UI and GUI elements and their texts
+ *   screen                     print the active UI and GUI elements and their texts, and
+ *                              which element is selected
  *   quit
  * Settings: --data <folder> (or GAME_DATA) for the saves, --server <url> (or
  * GAME_SERVER) for the save server's read and write address.
@@ -16,6 +17,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -60,13 +62,13 @@ public static class Program
 				Engine.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
 				break;
 			case "click":
-				Button button = StartScene.Find<Button>(parts[1]);
+				Button button = StartScene.Select<Button>(parts[1]);
 				if(button != null) button.onClick.Invoke();
 				else Console.WriteLine("start : no button " + parts[1]);
 				Engine.Step();
 				break;
 			case "type":
-				InputField input = StartScene.Find<InputField>(parts[1]);
+				InputField input = StartScene.Select<InputField>(parts[1]);
 				if(input != null) input.text = parts.Length > 2 ? parts[2] : "";
 				else Console.WriteLine("start : no input field " + parts[1]);
 				Engine.Step();
@@ -99,6 +101,7 @@ public static class Program
 	public static void PrintScreen()
 	{
 		Console.WriteLine("screen : ---");
+		EventSystem system = EventSystem.current;
 		foreach(GameObject gameObject in Engine.LiveObjects())
 		{
 			if(gameObject.activeInHierarchy == false) continue;
@@ -107,8 +110,9 @@ public static class Program
 			InputField input = gameObject.GetComponent<InputField>();
 			GUIText guiText = gameObject.GetComponent<GUIText>();
 			GUITexture guiTexture = gameObject.GetComponent<GUITexture>();
-			if(gameObject.GetComponent<Button>() != null) Console.WriteLine("screen : button " + name);
-			else if(input != null) Console.WriteLine("screen : input " + name + " [" + input.text + "]");
+			string selected = system != null && system.currentSelectedGameObject == gameObject ? " (selected)" : "";
+			if(gameObject.GetComponent<Button>() != null) Console.WriteLine("screen : button " + name + selected);
+			else if(input != null) Console.WriteLine("screen : input " + name + " [" + input.text + "]" + selected);
 			else if(text != null && string.IsNullOrEmpty(text.text) == false && name.EndsWith("Label") == false && name.EndsWith("Shadow") == false) Console.WriteLine("screen : text " + text.text.Replace("\n", " / "));
 			else if(gameObject.GetComponent<Image>() != null) Console.WriteLine("screen : image " + name + " alpha " + gameObject.GetComponent<Image>().color.a.ToString("F2"));
 			else if(guiText != null && guiText.enabled == true && string.IsNullOrEmpty(guiText.text) == false) Console.WriteLine("screen : gui text " + guiText.text.Replace("\n", " / "));

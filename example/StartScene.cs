@@ -149,6 +149,14 @@ public class StartScene
 		return null;
 	}
 
+	// Finds the element as Find does and selects it in the EventSystem, as the player's click does.
+	public static T Select<T>(string name) where T : Component
+	{
+		T element = Find<T>(name);
+		if(element != null && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(element.gameObject);
+		return element;
+	}
+
 	// --- Models (prefab assets) ---
 
 	public static GameObject Model(string name, params Type[] components)

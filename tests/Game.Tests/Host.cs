@@ -75,10 +75,10 @@ public class Host : IDisposable
 		return StartScene.Find<T>(name);
 	}
 
-	// Presses a UI button of the start screens, as the player's click would.
+	// Selects and presses a UI button of the start screens, as the player's click would.
 	public void Click(string buttonName)
 	{
-		Button button = Find<Button>(buttonName);
+		Button button = StartScene.Select<Button>(buttonName);
 		if(button == null) throw new InvalidOperationException("no button " + buttonName);
 		button.onClick.Invoke();
 		Engine.Step();
@@ -86,7 +86,7 @@ public class Host : IDisposable
 
 	public void Type(string inputName, string text)
 	{
-		InputField input = Find<InputField>(inputName);
+		InputField input = StartScene.Select<InputField>(inputName);
 		if(input == null) throw new InvalidOperationException("no input field " + inputName);
 		input.text = text;
 		Engine.Step();

@@ -72,10 +72,14 @@ public class StartTests
 			host.Start(checkSecurityFile: true);
 			Assert.True(host.RunUntil(() => Host.Find<InputField>("PasswordInput") != null));
 			UnityEngine.EventSystems.EventSystem system = UnityEngine.EventSystems.EventSystem.current;
-			system.SetSelectedGameObject(Host.Find<InputField>("PasswordInput").gameObject);
+			host.Type("PasswordInput", "abc");
+			Assert.Equal(Host.Find<InputField>("PasswordInput").gameObject, system.currentSelectedGameObject);
 			Input.PressKey(KeyCode.Tab);
 			host.Run(0.05f);
 			Assert.Equal(Host.Find<Button>("Continue").gameObject, system.currentSelectedGameObject);
+			Input.PressKey(KeyCode.Tab);
+			host.Run(0.05f);
+			Assert.Equal(Host.Find<InputField>("PasswordInput").gameObject, system.currentSelectedGameObject);
 		}
 	}
 
