@@ -1,10 +1,10 @@
 /******************************************************************************
  * Engine stand-in (not Unity): plain physics. Box and sphere colliders from
- * their transforms (a mesh collider counts as its transform's box);
- * Physics.Raycast against them (hits triggers, skips layer 2 "Ignore
- * Raycast", not from inside); Rigidbody.velocity moves the body each fixed
- * step; OnTriggerEnter/Exit and OnCollisionEnter (with contact normals)
- * between a Rigidbody's collider and the others.
+ * their transforms (a mesh collider counts as its transform's box, a capsule
+ * is bounded as a capsule); Physics.Raycast against them (hits triggers,
+ * skips layer 2 "Ignore Raycast", not from inside); Rigidbody.velocity moves
+ * the body each fixed step; OnTriggerEnter/Exit and OnCollisionEnter (with
+ * contact normals) between a Rigidbody's collider and the others.
  *****************************************************************************/
 using System;
 using System.Collections.Generic;
@@ -95,7 +95,7 @@ namespace UnityEngine
 		}
 
 		// The world axis-aligned bounds, for overlap tests.
-		public Bounds bounds
+		public virtual Bounds bounds
 		{
 			get
 			{
@@ -185,6 +185,21 @@ namespace UnityEngine
 			rotation = transform.rotation;
 			Vector3 s = transform.lossyScale;
 			halfSize = new Vector3(radius * Math.Abs(s.x), height * 0.5f * Math.Abs(s.y), radius * Math.Abs(s.z));
+		}
+
+		// As a capsule along the object's up direction: on each world axis, the axis' share of the
+		// straight part plus the radius, so an upright capsule keeps its radius as it turns.
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				float r = radius * Math.Max(Math.Abs(s.x), Math.Abs(s.z));
+				float straight = Math.Max(height * 0.5f * Math.Abs(s.y) - r, 0f);
+				Vector3 axis = transform.up;
+				Vector3 half = new Vector3(Math.Abs(axis.x) * straight + r, Math.Abs(axis.y) * straight + r, Math.Abs(axis.z) * straight + r);
+				return new Bounds(transform.TransformPoint(center), half * 2f);
+			}
 		}
 	}
 

@@ -110,8 +110,8 @@ null
 	}
 
 	// Cauldron: frog, salt and herb on the table (ids 401 to 403, the names in the texts' case),
-	// the cauldron nearer; the game (id 400) takes branch 404 on leaving, 405 on failure, 406 on
-	// success.
+	// the cauldron nearer, seen from the game's own camera; the game (id 400) takes branch 404 on
+	// leaving, 405 on failure, 406 on success.
 	private static MiniGameControllerCauldron EnterCauldron(Host host)
 	{
 		host.Start();
@@ -135,6 +135,9 @@ null
 			game = MiniGameScene.Game<MiniGameControllerCauldron>(400, false, cauldronGame =>
 			{
 				cauldronGame.cauldronObject = cauldron;
+				cauldronGame.ownCamera = true;
+				cauldronGame.camFixedPositionSN = new Vector3(0f, 6f, -6f);
+				cauldronGame.camFixedRotationDegrees = new Vector3(30f, 0f, 0f);
 				cauldronGame.branchingIds = new int[] { 404, 405, 406 };
 				cauldronGame.branchingIndexExit = 0;
 				cauldronGame.branchingIndexFailure = 1;

@@ -91,8 +91,10 @@ public class MechanismTests
 		using(Host host = new Host())
 		{
 			GameObject door = null;
+			float faderAtLoad = 0f;
 			Engine.RegisterScene(2, () =>
 			{
+				faderAtLoad = Host.Find<ScreenFader>("ScreenFader").GetComponent<GUITexture>().color.a;
 				Floor();
 				WorldScene.Live("Entrance0", t => { t.tag = "TransportTrigger"; t.transform.position = new Vector3(10f, 1f, 0f); t.GetComponent<BoxCollider>().isTrigger = true; }, typeof(BoxCollider), typeof(MapTransportTrigger));
 				door = WorldScene.Box("Gate", new Vector3(-7f, 0f, 3f), new Vector3(2f, 3f, 0.2f));
@@ -127,9 +129,25 @@ public class MechanismTests
 			// Arrived in front of scene 1's only trigger (its center, 0.5 + 0.1 + the player's half depth), then fallen.
 			Assert.True(Vector3.Distance(new Vector3(0f, player.transform.position.y, 11.1f), player.transform.position) < 0.01f);
 
-			player.transform.position = new Vector3(0f, 0.1f, 10f);
-			Assert.True(host.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2));
-			// At entrance 7, not the first entrance 0: on the ground below plus half the player's height and 0.1.
+			// Turning in place beside the exit touches it at no yaw; stepping in, still turning, asks
+			// for the transport once, and the next scene loads behind a black screen.
+			player.transform.position = new Vector3(0f, 0.1f, 8.9f);
+			for(int yaw = 0; yaw < 360; yaw += 15)
+			{
+				player.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+				Engine.Step();
+			}
+			Assert.DoesNotContain("should transport to scene 2", host.Log);
+			player.transform.position = new Vector3(0f, 0.1f, 9.05f);
+			for(int yaw = 0; yaw < 3600 && SceneManager.GetActiveScene().buildIndex == 1; yaw += 15)
+			{
+				player.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+				Engine.Step();
+			}
+			Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+			Assert.Equal(2, host.Log.Split("should transport to scene 2").Length);
+			Assert.Equal(1f, faderAtLoad);
+			// At entrance 7, not the first entrance 0, though the player left turned: on the ground below plus half the player's height and 0.1.
 			Assert.True(Vector3.Distance(new Vector3(-10f, 1.1f, 1.1f), player.transform.position) < 0.01f);
 			Assert.True(host.RunUntil(() => host.scene.gameController.FadedIn() == true));
 			Assert.Equal(90f, door.transform.eulerAngles.y, 2);
