@@ -266,8 +266,9 @@ public class StartScene
 		player.leftFootSounds = new AudioClip[] { AudioClip.Create("StepLeft", 0.2f) };
 		// The run clip's foot events, on HashIDs' runningBool.
 		Animator animator = model.GetComponent<Animator>();
-		animator.AddClipEvent(Animator.StringToHash("Running"), 0.6f, 0.15f, "RightFootLanding");
-		animator.AddClipEvent(Animator.StringToHash("Running"), 0.6f, 0.45f, "LeftFootLanding");
+		int running = Animator.StringToHash("Running");
+		animator.AddClipEvent(running, 0.6f, 0.15f, "RightFootLanding");
+		animator.AddClipEvent(running, 0.6f, 0.45f, "LeftFootLanding");
 		return model;
 	}
 

@@ -27,24 +27,22 @@ public class WalkingTests
 		}, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(PathPresetter), typeof(InteractionController), typeof(MovementController));
 		WorldScene.Live("CameraZone", o =>
 		{
-			Zone(o);
+			Zone(o, new Vector3(-4f, 1f, 2f), new Vector3(3f, 2f, 3f));
 			o.GetComponent<CameraManipulator>().fixedPosition = new Vector3(-4f, 20f, 2f);
 			o.GetComponent<CameraManipulator>().fixedRotationDegrees = new Vector3(90f, 0f, 0f);
 		}, typeof(BoxCollider), typeof(CameraManipulator));
 		WorldScene.Live("Grass", o =>
 		{
-			o.transform.position = new Vector3(13f, 1f, 0f);
-			o.transform.localScale = new Vector3(14f, 2f, 40f);
-			o.GetComponent<BoxCollider>().isTrigger = true;
+			Zone(o, new Vector3(13f, 1f, 0f), new Vector3(14f, 2f, 40f));
 			o.tag = "TerrainSoundProvider";
 			o.GetComponent<TerrainSoundProvider>().rightFootSounds = new AudioClip[] { AudioClip.Create("GrassRight", 0.2f) };
 		}, typeof(BoxCollider), typeof(TerrainSoundProvider));
 	}
 
-	private static void Zone(GameObject zone)
+	private static void Zone(GameObject zone, Vector3 position, Vector3 size)
 	{
-		zone.transform.position = new Vector3(-4f, 1f, 2f);
-		zone.transform.localScale = new Vector3(3f, 2f, 3f);
+		zone.transform.position = position;
+		zone.transform.localScale = size;
 		zone.GetComponent<BoxCollider>().isTrigger = true;
 	}
 
