@@ -501,6 +501,7 @@ public class BalloonDialogueBackup : MonoBehaviour
 	/// </summary>
 	public void AbortBalloon() {
 		EmptyBalloon();
+		textAppearing = false;
 		balloonOpen = false;
 		balloonOpening = false;
 		balloonClosing = true;
