@@ -191,18 +191,18 @@ public class CameraMovement : MonoBehaviour {
 			
 			Vector3 backProjection = Vector3.Project(offsetFromPlayer, -playerTransform.forward);
 			backProjectionMagnitude = Vector3.Magnitude(backProjection);
-			// The angle is exactly 0 when the projection points along the axis and 180 when it
-			// points against it, which gives the sign. A zero-length projection gets -1, but its
-			// magnitude is 0, so the sign has no effect.
-			backProjectionSign = Vector3.Angle(backProjection, -playerTransform.forward) == 0.0f ? 1 : -1;
+			// The angle is near 0 when the projection points along the axis and near 180 when it
+			// points against it, which gives the sign. A zero-length projection has magnitude 0,
+			// so its sign has no effect.
+			backProjectionSign = Vector3.Angle(backProjection, -playerTransform.forward) < 90.0f ? 1 : -1;
 			
 			Vector3 rightProjection = Vector3.Project(offsetFromPlayer, playerTransform.right);
 			rightProjectionMagnitude = Vector3.Magnitude(rightProjection);
-			rightProjectionSign = Vector3.Angle(rightProjection, playerTransform.right) == 0.0f ? 1 : -1;
+			rightProjectionSign = Vector3.Angle(rightProjection, playerTransform.right) < 90.0f ? 1 : -1;
 
 			Vector3 upProjection = Vector3.Project(offsetFromPlayer, playerTransform.up);
 			upProjectionMagnitude = Vector3.Magnitude(upProjection);
-			upProjectionSign = Vector3.Angle(upProjection, playerTransform.up) == 0.0f ? 1 : -1;
+			upProjectionSign = Vector3.Angle(upProjection, playerTransform.up) < 90.0f ? 1 : -1;
 		}
 	}
 	
@@ -804,8 +804,8 @@ public class CameraMovement : MonoBehaviour {
 			// Pitch grows with the correction, up to 89 degrees at 1.0. It is capped so that the
 			// pitch plus the stored pitch from the player stays at or below 89. This keeps
 			// LookRotation away from straight down, where it breaks down.
-			float specialPitch = playerEuler.x + correctionFromStandard * 89f;
-			float previousPitch = rotationFromPlayer.eulerAngles.x;
+			float specialPitch = Mathf.DeltaAngle(0f, playerEuler.x) + correctionFromStandard * 89f;
+			float previousPitch = Mathf.DeltaAngle(0f, rotationFromPlayer.eulerAngles.x);
 			if(specialPitch + previousPitch > 89f) {
 				specialPitch = 89f - previousPitch;
 			}
