@@ -191,10 +191,10 @@ public class FairyDustController : MonoBehaviour {
                         i--;
                     } else {
                         // Particle moves.
-                        particleObject.transform.position += particleSpeeds[i];
+                        particleObject.transform.position += particleSpeeds[i] * Time.deltaTime;
 
                         // Particle scale changes.
-                        particleScale = particleScales[i] + scaleSpeed;
+                        particleScale = particleScales[i] + scaleSpeed * Time.deltaTime;
                         // Each component is clamped from below so that a negative scaleSpeed
                         // cannot shrink a particle to zero or flip it.
                         if (particleScale.x < MINIMUM_REGULAR_SCALE_COMPONENT) {

@@ -148,7 +148,7 @@ public class EffectTests
 				controller.fairyMainShineModel = shine;
 				controller.particleLifetime = 1f;
 				controller.particleMaximumInterval = 0.2f;
-				controller.particleStartingSpeed = new Vector3(0f, 0.01f, 0f);
+				controller.particleStartingSpeed = new Vector3(0f, 0.6f, 0f);
 				controller.mainShineDistance = 0.5f;
 			}, typeof(FairyDustController)).GetComponent<FairyDustController>();
 			Vector3 toCamera = (Camera.main.transform.position - fairy.transform.position).normalized;
