@@ -223,6 +223,22 @@ public class GUIAnimation : MonoBehaviour
 		}
 	}
 	
+//	 release the copied frame textures on teardown
+	void OnDestroy()
+	{
+		if (textures != null)
+		{
+			for (int i = 0; i < textures.Length; i++)
+			{
+				if (textures[ i ] != null)
+				{
+					Destroy( textures[ i ] );
+				}
+			}
+			textures = null;
+		}
+	}
+	
 //	 query interface
 	public bool Finished()
 	{
