@@ -589,7 +589,7 @@ public class GUISlide : MonoBehaviour {
                     }
                 }
 
-                else  {
+                else if (noFadeDuration >= 0.0F) {
                     finished = true;
                 }
             }          
