@@ -452,7 +452,7 @@ public class GUISlideShow : MonoBehaviour {
 		
 		}
 		
-		if (!finished && audioClips != null) {
+		if (!finished && started && audioClips != null) {
 			// The previous and current elapsed times bracket each frame, so a clip starts in the
 			// one frame whose interval holds its delay; with a delay of 2.0, a frame going from
 			// 1.98 to 2.01 starts it.

@@ -58,6 +58,9 @@ public class ComponentTests
 		using(Host host = new Host())
 		{
 			GUISlideShow show = SlideShow(host, true);
+			// Its sounds wait for the show to start.
+			host.Run(0.6f);
+			Assert.False(Playing("Narration"));
 			show.Play(0);
 			GUITexture castle = Piece("Castle");
 			GUIText text = Host.Find<GUIText>("GUIText");
