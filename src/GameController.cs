@@ -1521,6 +1521,11 @@ public class GameController : MonoBehaviour
                     mayStartEvent = eventController.CurrentlyTriggered();
                     break;
 
+                // Subject arrival.
+                case 2:
+                    mayStartEvent = (eventController.subjectIndex == triggerRelated);
+                    break;
+
                 // Subject standing on solid ground.
                 case 3:
                     targetMoveIndex = eventController.subjectIndex;

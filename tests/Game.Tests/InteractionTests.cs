@@ -144,7 +144,7 @@ public class InteractionTests
 		using(Host host = Begin(new Host()))
 		{
 			GameObject npc = null;
-			EventController greeting = null, opening = null, unlocking = null;
+			EventController greeting = null, opening = null, unlocking = null, arrival = null;
 			PlayerController player = host.EnterWorld(() =>
 			{
 				npc = World(interaction => interaction.idSetLockIndex = new int[] { 1 });
@@ -165,16 +165,20 @@ public class InteractionTests
 					story.setsTarget = true;
 					story.targetRayOrigin = new Vector3(6f, 10f, 0f);
 				});
+				// Started once allowed with the scene, finished when the player arrives at the NPC.
+				arrival = StoryEvent("Arrival", 103, EventController.EVENT_TRIGGER_BEING_ALLOWED, -1, EventController.EVENT_TRIGGER_POSITION_REACHED, -1);
 			});
 			CameraMovement camera = Camera.main.GetComponent<CameraMovement>();
 			host.Run(0.5f);
 			Assert.True(greeting.CurrentlyFinished());
 			Assert.True(opening.CurrentlyTriggered());
 			Assert.False(unlocking.CurrentlyTriggered());
+			Assert.True(arrival.CurrentlyTriggered() && arrival.CurrentlyFinished() == false);
 			Assert.Equal(CameraMovement.MODE_LOCKED_TRANS_ROT, camera.GetCurrentMode());
 
 			ClickAt(host, npc.transform.position);
 			Assert.True(host.RunUntil(() => BalloonText() != null, 6f));
+			Assert.True(arrival.CurrentlyFinished());
 			ClickBalloon(host);
 			ClickBalloon(host);
 			Assert.True(host.RunUntil(() => BalloonText() == "THE GATE IS OPEN.", 3f));
