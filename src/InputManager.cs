@@ -189,7 +189,7 @@ public class InputManager : MonoBehaviour
 			gotReaction = miniGameInterface.ReactToDirections(directionUp, directionDown, directionRight);
 		}
 		
-		if (balloonMenu != null)
+		if (!gotReaction && balloonMenu != null)
 		{
 			gotReaction = balloonMenu.ReactToDirections(directionUp, directionDown, directionRight);
 		}
