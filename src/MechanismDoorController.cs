@@ -154,9 +154,7 @@ public class MechanismDoorController : MechanismController
 				colliderCenter = controlledObject.transform.position;
 				localScale = controlledObject.transform.localScale;
 
-				colliderCenter.x += ( boxCollider.center.x * localScale.x );
-				colliderCenter.y += ( boxCollider.center.y * localScale.y );
-				colliderCenter.z += ( boxCollider.center.z * localScale.z );
+				colliderCenter += controlledObject.transform.rotation * Vector3.Scale( boxCollider.center, localScale );
 
 				// Half the scaled width and height place the hinge on the collider's edge. For
 				// example, a width of 2 with an x scale of 1 puts the hinge 1 unit from the
