@@ -254,16 +254,16 @@ public class MovementController : MonoBehaviour
             {
                 if(roundCurrentPathIndex == -1)
                 {
-                    // Random.Range with int arguments excludes the upper bound. The first pick
-                    // therefore never selects the last spot.
-                    newRoundCurrentPathIndex = Random.Range(0, roundPath.Length - 1);
+                    // Random.Range with int arguments excludes the upper bound, so any spot may be
+                    // picked first.
+                    newRoundCurrentPathIndex = Random.Range(0, roundPath.Length);
                 }
                 else
                 {
-                    // This draws from all but the last two indices. If the draw repeats the
-                    // current spot, the last index is used instead, so a repeat is avoided
-                    // whenever the current spot is below Length - 2.
-                    newRoundCurrentPathIndex = Random.Range(0, roundPath.Length - 2);
+                    // This draws from all but the last index. If the draw repeats the current
+                    // spot, the last index is used instead, so a repeat is avoided whenever
+                    // there are at least two spots.
+                    newRoundCurrentPathIndex = Random.Range(0, roundPath.Length - 1);
 
                     if(newRoundCurrentPathIndex == roundCurrentPathIndex)
                     {
@@ -1072,7 +1072,7 @@ public class MovementController : MonoBehaviour
         {
             // Pushes down harder on slopes, growing with the square. For example, normal.y 0.8
             // gives (0.2*35)^2 = 49. hitInfo comes from the last cast this step.
-            if(hitInfo.normal.y < 1.0f)
+            if(onSolid && hitInfo.normal.y < 1.0f)
             {
                 excessForce = (1.0f - hitInfo.normal.y) * maxSteepTerrainForce;
                 excessForce *= excessForce;
