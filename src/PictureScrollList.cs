@@ -177,6 +177,7 @@ public class PictureScrollList {
 		Renderer tmpRenderer = null;
 		int index = -1;
 		int cycle = -1;
+		Color tmpColor = Color.black;
 		
 		if(pictures != null) {
 			picturesLength = pictures.Length;
@@ -205,6 +206,12 @@ public class PictureScrollList {
 						if(tmpRenderer != null) {
 							if(cycle == 1) {
 								tmpRenderer.material.SetTexture("_MainTex",pictures[index]);
+							}
+							else {
+								// Pictures from a later cycle are wraps and stay hidden.
+								tmpColor = tmpRenderer.material.color;
+								tmpColor.a = 0.0f;
+								tmpRenderer.material.color = tmpColor;
 							}
 							if(ii < galleryPictureIndex.Length) {
 								galleryPictureIndex[ii] = index;
@@ -305,7 +312,7 @@ public class PictureScrollList {
 						tmpRenderer.material.SetTexture("_MainTex", pictures[tmpIndex]);
 						// The last gallery panel takes the sink's picture and starts invisible,
 						// fading in toward its cycle's alpha.
-						if(ii == (galleryPanels.Length-1)) {
+						if(ii == (galleryPanels.Length-1) && !immediately) {
 							tmpColor = tmpRenderer.material.color;
 							tmpColor.a = 0.0f;
 							tmpRenderer.material.color = tmpColor;
@@ -439,7 +446,7 @@ public class PictureScrollList {
 							tmpCycle--;
 						}
 						tmpRenderer.material.SetTexture("_MainTex", pictures[tmpIndex]);
-						if(ii == 0) {
+						if(ii == 0 && !immediately) {
 							tmpColor = tmpRenderer.material.color;
 							tmpColor.a = 0.0f;
 							tmpRenderer.material.color = tmpColor;
