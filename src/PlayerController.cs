@@ -815,11 +815,18 @@ public class PlayerController : MonoBehaviour
 	{
 		Vector3 adapted = toAdapt;
 		Quaternion inverseCameraRotation = otherRotation;
+		float yawNorm = 0f;
 		
-		// Zeroing x and z leaves a yaw-only quaternion that is no longer normalized. Rotating by
-		// it can scale the vector's length. Only the direction is used, by LookRotation.
+		// Zeroing x and z leaves a yaw-only quaternion that is no longer normalized, so it is
+		// normalized again before rotating. Only the direction is used, by LookRotation.
 		inverseCameraRotation.x = 0f;
 		inverseCameraRotation.z = 0f;
+		yawNorm = Mathf.Sqrt(inverseCameraRotation.y * inverseCameraRotation.y + inverseCameraRotation.w * inverseCameraRotation.w);
+		if(yawNorm > 0f)
+		{
+			inverseCameraRotation.y /= yawNorm;
+			inverseCameraRotation.w /= yawNorm;
+		}
 		adapted = inverseCameraRotation * toAdapt;
 		
 		return adapted;
@@ -1037,12 +1044,12 @@ public class PlayerController : MonoBehaviour
 			}
 		}
 		
-		// hit holds the last raycast result. When no ray hit, its normal is the default zero
-		// vector, so normal.y < 1 adds the full push.
+		// hit holds the last raycast result. Only a solid surface found by this step's rays
+		// pushes; a missed ray (zero normal) or a trigger adds none.
 		if(onSolidGround)
 		{
 			// We are on terrain - it's the very first thing to be checked.
-			if(hit.normal.y < 1f)
+			if(touchedGround && hit.normal.y < 1f)
 			{
 				// When the surface isn't normal to world vertical axis.
 				pushStrength = (1f - hit.normal.y) * maxSteepTerrainForce;

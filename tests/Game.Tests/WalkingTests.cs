@@ -138,7 +138,7 @@ public class WalkingTests
 			PlayerController player = host.EnterWorld(() =>
 			{
 				StartScene.Ground(Vector3.zero, 6f, 6f);
-				WorldScene.Box("Below", new Vector3(0f, -9f, 0f), new Vector3(40f, 1f, 40f));
+				WorldScene.Box("Below", new Vector3(0f, -9f, 0f), new Vector3(100f, 1f, 100f));
 			});
 			Animator animator = player.GetComponent<Animator>();
 			int touchingGround = host.scene.gameController.GetHashIDs().touchingGroundBool;
@@ -151,6 +151,8 @@ public class WalkingTests
 			Input.SetAxis("Vertical", 0f);
 			Assert.True(host.RunUntil(() => player.StandingOnGround() == true, 3f));
 			Assert.Equal(-8f, player.transform.position.y, 1);
+			// Nothing pushes it down at the edge, so it keeps its run speed through the fall.
+			Assert.True(player.transform.position.z > 20f);
 			Assert.True(animator.GetBool(touchingGround));
 			Assert.Equal(landings + 1, Count(host.Log, "reacting to event trigger."));
 		}
