@@ -13,6 +13,6 @@ public class RotationController : MonoBehaviour {
 		tmpVector.y += angleSpeeds.y*Time.deltaTime;
 		tmpVector.z += angleSpeeds.z*Time.deltaTime;
 		
-		transform.eulerAngles = tmpVector;
+		transform.Rotate(tmpVector - transform.rotation.eulerAngles);
 	}
 }
