@@ -206,6 +206,8 @@ public class ServerRecorder: MonoBehaviour
 			userName = newUserName;
 			userPassword = newUserPassword;
 			userSalt = null;
+			userId = -1;
+			userIdObtained = false;
 			
 			form = new WWWForm();
 			form.AddField("rus", 1);
