@@ -118,8 +118,8 @@ public class ShaderAnimatorRim : MonoBehaviour
 				// In any case, the light still changes
 				// Red
 				rimColorCurrentR += glowDelta * Time.deltaTime * rimColorOriginalR;
-				// Only the red channel drives state changes. If the original red is zero it never
-				// changes, so the flags never flip and the cycle stalls.
+				// The red channel drives state changes here; the check after the blue channel
+				// also flips the flags when the original red is zero.
 				if (rimColorCurrentR < 0.0f) {
 					rimColorCurrentR = 0.0f;
 					disappearing = false;	// Extinguished
@@ -148,6 +148,15 @@ public class ShaderAnimatorRim : MonoBehaviour
 				}
 				if (rimColorCurrentB > rimColorOriginalB) {
 					rimColorCurrentB = rimColorOriginalB;
+				}
+
+				// All channels extinguished or fully lit
+				if (disappearing && rimColorCurrentR <= 0.0f && rimColorCurrentG <= 0.0f && rimColorCurrentB <= 0.0f) {
+					disappearing = false;	// Extinguished
+				}
+				if (appearing && rimColorCurrentR >= rimColorOriginalR && rimColorCurrentG >= rimColorOriginalG && rimColorCurrentB >= rimColorOriginalB) {
+					appearing = false;		// Lightened up
+					disappearing = true;	// Ready to fade out again
 				}
 
 				// Update material
