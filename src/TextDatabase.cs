@@ -169,13 +169,16 @@ public class TextDatabase
                 {
                     currentSubLine = currentLine.Substring(messageTypeCommand.Length);
 
-                    // The result of Trim is discarded; int.Parse still accepts surrounding
+                    // The result of Trim is discarded; int.TryParse still accepts surrounding
                     // whitespace such as a trailing '\r'.
                     currentSubLine.Trim();
 
-                    // A header like "id" followed by a non-numeric value throws here, and the
-                    // exception is not caught.
-                    currentMessageId = int.Parse(currentSubLine);
+                    // A header like "id" followed by a non-numeric value is not a message header
+                    // and is skipped.
+                    if (!int.TryParse(currentSubLine, out currentMessageId))
+                    {
+                        continue;
+                    }
 
                     if (currentMessageId == messageId)
                     {

@@ -12,7 +12,7 @@ public class InteractionTests
 		"id 10\ndialogue 2,1\nHello there.\nSecond line.\nSounds/Voice\nGoodbye.\nnull\nillustration 1\nPictures/Face\nnull\n" +
 		"id 11\ndialogue 1\nSee you.\nnull\n" +
 		"id 20\ndialogue 1\nThe gate is open.\nnull\n" +
-		"id 30\nspeech 1\nFind the key.\nnull\nstatus 1\nNot yet.\nnull\nexit 1\nLeave\nnull\n";
+		"id 30\nspeech 1\nFind the key.\nnull\nstatus 1\nidentify the key first.\nnull\nexit 1\nLeave\nnull\n";
 
 	// Starts behind the gate with the tests' texts and a voice clip and picture they name.
 	private static Host Begin(Host host, bool start = true)
