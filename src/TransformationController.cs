@@ -185,9 +185,9 @@ public class TransformationController : TransportationController
                 newAgentDistance = MIN_AGENT_NEW_DISTANCE;
             }
 
-            // Half the object's depth plus the requested gap, e.g. extent 0.5 at scale 2 plus 0.1
+            // Half the object's depth plus the requested gap, e.g. world extent 1.0 plus 0.1
             // gives 1.1.
-            agentHalfLength = colliderExtents.z * scale.z;
+            agentHalfLength = colliderExtents.z;
             fixedAgentDistance = agentHalfLength + newAgentDistance;
 
             // The agent ends facing back toward the object.
@@ -197,7 +197,7 @@ public class TransformationController : TransportationController
         // Instantiates icon if there is any icon to be instantiated.
         if (iconModel != null)
         {
-            iconHalfHeight = colliderExtents.y * scale.y;
+            iconHalfHeight = colliderExtents.y;
             Debug.Log("Debug : TransformationController : colliderExtents.y = " + colliderExtents.y + ", localScale.y = " + scale.y + ".");
             icon = Instantiate(iconModel, Vector3.zero, Quaternion.identity) as GameObject;
             if (icon != null)
@@ -207,7 +207,7 @@ public class TransformationController : TransportationController
                 {
                     iconExtents = iconCollider.bounds.extents;
                     iconScale = icon.transform.localScale;
-                    iconFullHeight = iconExtents.y * iconScale.y;
+                    iconFullHeight = iconExtents.y;
                 }
 
                 iconPosition.x = colliderCenter.x;
