@@ -133,7 +133,6 @@ public class MiniGameControllerHash : MiniGameController
 
 		Vector3 boundsCenter;
 		Vector3 boundsExtents;
-		float yScale;
 
 		Vector3 targetPosition;
 
@@ -145,7 +144,6 @@ public class MiniGameControllerHash : MiniGameController
 		colliderComponent = null;
 		consideredTargetCenter = false;
 		targetPosition = new Vector3(0f, 0f, 0f);
-		yScale = 0f;
 
 		// If the index is the same of the already selected object, repeat last statement from Hint Interface.
 		if ((this.currentValueIndex == controllerIndex) && (this.miniGameInterface != null)) {
@@ -210,11 +208,10 @@ public class MiniGameControllerHash : MiniGameController
 							if (colliderComponent != null) {
 								boundsCenter = colliderComponent.bounds.center;
 								boundsExtents = colliderComponent.bounds.extents;
-								yScale = targetObject.transform.localScale.y;
 								targetPosition = boundsCenter;
-								// Aims just above the top of the collider, scaled by the object's
-								// local Y scale, with a small 0.01 margin.
-								targetPosition.y += boundsExtents.y * yScale + 0.01f;
+								// Aims just above the top of the collider (its world bounds already
+								// hold the object's scale), with a small 0.01 margin.
+								targetPosition.y += boundsExtents.y + 0.01f;
 
 								consideredTargetCenter = true;
 							}
