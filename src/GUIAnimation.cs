@@ -124,7 +124,7 @@ public class GUIAnimation : MonoBehaviour
 			
 			if (textureObject != null)
 			{
-				textureComponent = textureObject.GetComponent< GUITexture >() as GUITexture;
+				textureComponent = textureObject.GetComponent< GUITexture >();
 				
 				if (textureComponent != null)
 				{

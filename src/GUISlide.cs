@@ -84,7 +84,7 @@ public class GUISlide : MonoBehaviour {
         noFadeDuration = duration;
         noFadeElapsed = 0.0F;
         audioClip = null;
-        audioSource = (AudioSource) GetComponent< AudioSource >();
+        audioSource = GetComponent< AudioSource >();
     }
 
 
@@ -187,7 +187,7 @@ public class GUISlide : MonoBehaviour {
                                 pieceObjects[i] = pieceObject;
 
                                 //- get its main component -
-                                pieceComponent = (GUITexture) pieceObject.GetComponent< GUITexture >();
+                                pieceComponent = pieceObject.GetComponent< GUITexture >();
                                 pieceComponents[i] = pieceComponent;
                                 pieceSpeeds[i] = Vector2.zero;
                                 pieceZoomHalfs[i] = Vector2.zero;

@@ -177,7 +177,7 @@ public class MiniGameControllerDrawing : MiniGameController {
 
 	protected override MiniGameInterface GetInterfaceComponent () {
 		if (miniGameInterfaceObject != null) {
-			return (MiniGameInterfaceMenu)miniGameInterfaceObject.GetComponent<MiniGameInterfaceMenu> ();
+			return miniGameInterfaceObject.GetComponent<MiniGameInterfaceMenu> ();
 		}
 		return null;
 	}

@@ -97,7 +97,7 @@ public class MiniGameControllerGenius : MiniGameController {
 				for (int i = 0; i < numSelectables; i++) {
 					selectableObject = selectableObjects [i];
 					if (selectableObject != null) {
-						geniusInterfaces [i] = (GeniusElementInterface)selectableObject.GetComponent<GeniusElementInterface> ();
+						geniusInterfaces [i] = selectableObject.GetComponent<GeniusElementInterface> ();
 					} else {
 						geniusInterfaces[i] = null;
 					}

@@ -498,7 +498,7 @@ public class MiniGameInterface : MonoBehaviour
       }
       if( (speechObject != null) && ( speech == null))
       {
-        speech = speechObject.GetComponent<BalloonText>() as BalloonText;
+        speech = speechObject.GetComponent<BalloonText>();
       }
       if( speech != null)
       {
@@ -519,7 +519,7 @@ public class MiniGameInterface : MonoBehaviour
       }
       if( (statusObject != null) && ( status == null))
       {
-        status = statusObject.GetComponent<BalloonText>() as BalloonText;
+        status = statusObject.GetComponent<BalloonText>();
       }
       if( status != null)
       {
@@ -540,7 +540,7 @@ public class MiniGameInterface : MonoBehaviour
       }
       if( (exitObject != null) && ( exit == null))
       {
-        exit = exitObject.GetComponent<BalloonText>() as BalloonText;
+        exit = exitObject.GetComponent<BalloonText>();
       }
       if( exit != null)
       {

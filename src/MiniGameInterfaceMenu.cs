@@ -225,7 +225,7 @@ public class MiniGameInterfaceMenu : MiniGameInterface
 
                 if( (balloonMenu == null) && ( balloonMenuObject != null))
                 {
-                    balloonMenu = balloonMenuObject.GetComponent<BalloonMenu>() as BalloonMenu;
+                    balloonMenu = balloonMenuObject.GetComponent<BalloonMenu>();
                 }
 
                 if( balloonMenu != null)
