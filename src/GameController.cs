@@ -1303,7 +1303,7 @@ public class GameController : MonoBehaviour
 
                                 // Trigger code 0 means "once allowed", so events allowed with the
                                 // scene can start during recognition.
-                                if (TryToTriggerEvent(false, eventController, 0, -1) == true)
+                                if (TryToTriggerEvent(false, eventController, EventController.EVENT_TRIGGER_BEING_ALLOWED, -1) == true)
                                 {
                                     Debug.Log("Debug : GameController : event " + iObject + " triggered at recognition.");
 
@@ -1312,7 +1312,7 @@ public class GameController : MonoBehaviour
 
 
                                     // Start events can finish instantly.
-                                    if (TryToTriggerEvent(true, eventController, 1, -1) == true)
+                                    if (TryToTriggerEvent(true, eventController, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1) == true)
                                     {
                                         RemoveFromTriggerLine(true, eventController);
 
@@ -1512,22 +1512,22 @@ public class GameController : MonoBehaviour
             switch(eventTriggerCode)
             {
                 // Once allowed.
-                case 0:
+                case EventController.EVENT_TRIGGER_BEING_ALLOWED:
                     mayStartEvent = eventController.CurrentlyAllowed();
                     break;
 
                 // Once triggered.
-                case 1:
+                case EventController.EVENT_TRIGGER_BEING_EXECUTED:
                     mayStartEvent = eventController.CurrentlyTriggered();
                     break;
 
                 // Subject arrival.
-                case 2:
+                case EventController.EVENT_TRIGGER_POSITION_REACHED:
                     mayStartEvent = (eventController.subjectIndex == triggerRelated);
                     break;
 
                 // Subject standing on solid ground.
-                case 3:
+                case EventController.EVENT_TRIGGER_SUBJECT_ON_GROUND:
                     targetMoveIndex = eventController.subjectIndex;
 
                     // When subject == player and message is generic :
@@ -1562,24 +1562,24 @@ public class GameController : MonoBehaviour
                     break;
 
                 // Dialogue conclusion.
-                case 4:
+                case EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE:
                     // Codes 4 to 7 fire only when the event's trigger id equals the dialogue or
                     // mini-game message id passed in.
                     mayStartEvent = (triggerId == triggerRelated);
                     break;
 
                 // Mini-game closure.
-                case 5:
+                case EventController.EVENT_TRIGGER_MINIGAME_CLOSURE:
                     mayStartEvent = (triggerId == triggerRelated);
                     break;
 
                 // Mini-game completion.
-                case 6:
+                case EventController.EVENT_TRIGGER_MINIGAME_COMPLETION:
                     mayStartEvent = (triggerId == triggerRelated);
                     break;
 
                 // Mini-game failure.
-                case 7:
+                case EventController.EVENT_TRIGGER_MINIGAME_FAILURE:
                     mayStartEvent = (triggerId == triggerRelated);
                     break;
 
@@ -1912,11 +1912,11 @@ public class GameController : MonoBehaviour
             {
                 // Closure (5) is always reported, followed by either completion (6) or failure
                 // (7), each with the message id the game started with.
-                ReactToEventTrigger(5, currentMessageId);
+                ReactToEventTrigger(EventController.EVENT_TRIGGER_MINIGAME_CLOSURE, currentMessageId);
 
                 if (currentMiniGame.GetCompleted() == true)
                 {
-                    ReactToEventTrigger(6, currentMessageId);
+                    ReactToEventTrigger(EventController.EVENT_TRIGGER_MINIGAME_COMPLETION, currentMessageId);
 
                     if (miniGameRewarders != null)
                     {
@@ -1947,7 +1947,7 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
-                    ReactToEventTrigger(7, currentMessageId);
+                    ReactToEventTrigger(EventController.EVENT_TRIGGER_MINIGAME_FAILURE, currentMessageId);
                 }
 
 
@@ -2036,7 +2036,7 @@ public class GameController : MonoBehaviour
 
         if (balloonDialogue != null && balloonDialogue.CurrentlyFinished())
         {
-            ReactToEventTrigger(4, currentMessageId);
+            ReactToEventTrigger(EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE, currentMessageId);
 
 
             // Triggers mechanism scripts.
@@ -2522,7 +2522,7 @@ public class GameController : MonoBehaviour
                 awaitingArrivalComponent.BeginInteraction(playerControllerObject);
             }
 
-            ReactToEventTrigger(2, -1);
+            ReactToEventTrigger(EventController.EVENT_TRIGGER_POSITION_REACHED, -1);
 
             if (currentMiniGame != null)
             {
@@ -2531,13 +2531,13 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            ReactToEventTrigger(2, subjectIndex);
+            ReactToEventTrigger(EventController.EVENT_TRIGGER_POSITION_REACHED, subjectIndex);
         }
     }
 
     public void ReactToSubjectOnSolidGround(int subjectIndex)
     {
-        ReactToEventTrigger(3, subjectIndex);
+        ReactToEventTrigger(EventController.EVENT_TRIGGER_SUBJECT_ON_GROUND, subjectIndex);
     }
 
     // Notes about triggerRelated parameter :
@@ -2644,7 +2644,7 @@ public class GameController : MonoBehaviour
 
                         // Instant events should not wait for a FINISH until the next reaction to trigger of higher level.
                         // The reaction is one loop later, so white screen would last a frame.
-                        if (TryToTriggerEvent(true, targetEvent, 1, -1) == true)
+                        if (TryToTriggerEvent(true, targetEvent, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1) == true)
                         {
                             RemoveFromTriggerLine(true, targetEvent);
 
