@@ -151,7 +151,7 @@ public class GUISlide : MonoBehaviour {
             tDB = TextDatabase.GetInstance();
             if (tDB != null) {
 
-                tDB.ReadLineSets(0, id);
+                tDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, id);
 
 
                 //--------------- GET ILLUSTRATION TEXTURES ----------------
@@ -242,7 +242,7 @@ public class GUISlide : MonoBehaviour {
 
                 //--------------- GET TEXT ---------------------------------
                 if (textObjectModel != null && textLineSet == null && textObject == null && textComponent == null) {
-                    lines = tDB.GetMessageCopy(3);
+                    lines = tDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
                     if (lines != null && lines.Length > 0) {
                         textLineSet = lines[0];
                         if (textLineSet != null) {
@@ -272,7 +272,7 @@ public class GUISlide : MonoBehaviour {
                     }
 
                     //- set sound clip -
-                    sounds = tDB.GetSounds(3);
+                    sounds = tDB.GetSounds(TextDatabase.ELEMENT_DIALOGUE);
                     if (sounds != null && sounds.Length > 0)
                         audioClip = sounds[0];
                 }

@@ -1005,10 +1005,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdClearSave);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdClearSave);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1096,10 +1096,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdTypeUser);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdTypeUser);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1206,10 +1206,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdCreateUser);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdCreateUser);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1306,10 +1306,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdLocalUserGame);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdLocalUserGame);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1416,10 +1416,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdLocalUserDelete);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdLocalUserDelete);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1516,10 +1516,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdTypeClick);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdTypeClick);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1633,10 +1633,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdSearchingClick);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdSearchingClick);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1737,10 +1737,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdClickNotFound);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdClickNotFound);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1825,10 +1825,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdClickUserGame);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdClickUserGame);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -1935,10 +1935,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdClickUserDelete);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdClickUserDelete);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -2036,10 +2036,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdTypePassword);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdTypePassword);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)
@@ -2143,10 +2143,10 @@ public partial class GameStarter : MonoBehaviour
 				textDB = TextDatabase.GetInstance();
 				if(textDB != null)
 				{
-					textDB.ReadLineSets(0, textIdPasswordWrong);
+					textDB.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, textIdPasswordWrong);
 
 					// Only one sentence constitutes the whole screen.
-					tempLines = textDB.GetMessageCopy(3);
+					tempLines = textDB.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 					if(tempLines != null)
 					{
 						if(tempLines.Length > 0)

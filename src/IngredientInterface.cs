@@ -65,19 +65,19 @@ public class IngredientInterface : MonoBehaviour
 
 		if( textDatabase != null )
 		{
-			textDatabase.ReadLineSets( 0, Id );
+			textDatabase.ReadLineSets( TextDatabase.MESSAGE_TYPE_DEFAULT, Id );
 
 			// Loaded once. Later calls keep the first set even if Id changes.
 			if( descriptions == null )
 			{
-				descriptions = textDatabase.GetMessageCopy( 3 );
+				descriptions = textDatabase.GetMessageCopy( TextDatabase.ELEMENT_DIALOGUE );
 			}
 
 			if( audios == null )
 			{
 				// Sounds are expected to share indices with the description sets, so
 				// GetCorrespondingAudio can pair them.
-				audios = textDatabase.GetSounds( 3 );
+				audios = textDatabase.GetSounds( TextDatabase.ELEMENT_DIALOGUE );
 			}
 		}
 	}

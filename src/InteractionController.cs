@@ -544,9 +544,9 @@ public class InteractionController: MonoBehaviour
 				textDatabase = TextDatabase.GetInstance();
 				if (textDatabase != null)
 				{
-					textDatabase.ReadLineSets(0, ids[currentIdIndex]);
-					soundMessages = textDatabase.GetMessageCopy(3);
-					sounds = textDatabase.GetSounds(3);
+					textDatabase.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, ids[currentIdIndex]);
+					soundMessages = textDatabase.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
+					sounds = textDatabase.GetSounds(TextDatabase.ELEMENT_DIALOGUE);
 					illustrations = textDatabase.GetIllustrations();
 				}
 				if (soundMessages != null && randomizeDialoguePerId != null)

@@ -443,21 +443,21 @@ public class MiniGameController : MonoBehaviour
 		textDatabase = TextDatabase.GetInstance();
 		if (textDatabase != null)
 		{
-			textDatabase.ReadLineSets(0, id);
+			textDatabase.ReadLineSets(TextDatabase.MESSAGE_TYPE_DEFAULT, id);
 			if (speechLineSets == null)
 			{
-				speechLineSets = textDatabase.GetMessageCopy(0);
-				speechSounds = textDatabase.GetSounds(0);
+				speechLineSets = textDatabase.GetMessageCopy(TextDatabase.ELEMENT_SPEECH);
+				speechSounds = textDatabase.GetSounds(TextDatabase.ELEMENT_SPEECH);
 			}
 			if (statusLineSets == null)
 			{
-				statusLineSets = textDatabase.GetMessageCopy(1);
-				statusSounds = textDatabase.GetSounds(1);
+				statusLineSets = textDatabase.GetMessageCopy(TextDatabase.ELEMENT_STATUS);
+				statusSounds = textDatabase.GetSounds(TextDatabase.ELEMENT_STATUS);
 			}
 			if (exitLineSets == null)
 			{
-				exitLineSets = textDatabase.GetMessageCopy(2);
-				exitSounds = textDatabase.GetSounds(2);
+				exitLineSets = textDatabase.GetMessageCopy(TextDatabase.ELEMENT_EXIT);
+				exitSounds = textDatabase.GetSounds(TextDatabase.ELEMENT_EXIT);
 			}
 		}
 	}

@@ -287,13 +287,13 @@ public class MiniGameControllerBook : MiniGameController {
 			if (iTextDatabase != null) {
 				
 				// picture book messages plus possible audio clips and images
-				lineSets = iTextDatabase.GetMessageCopy(3);
+				lineSets = iTextDatabase.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 
 				if (lineSets != null && lineSets.Length > 0) {
 					totalPages = lineSets.Length;
 				}
 
-				audioClips = iTextDatabase.GetSounds(3);
+				audioClips = iTextDatabase.GetSounds(TextDatabase.ELEMENT_DIALOGUE);
 
 				images = iTextDatabase.GetIllustrations();
 			}

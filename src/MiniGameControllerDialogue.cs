@@ -46,8 +46,8 @@ public class MiniGameControllerDialogue : MiniGameController
 			if ((textDatabase != null) && (optionLineSets == null))
 			{
 				// Category 3 holds the answer options; loaded only once, on the first fetch.
-				optionLineSets = textDatabase.GetMessageCopy(3); // Only the options.
-				optionSounds = textDatabase.GetSounds(3);
+				optionLineSets = textDatabase.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE); // Only the options.
+				optionSounds = textDatabase.GetSounds(TextDatabase.ELEMENT_DIALOGUE);
 				optionIllustrations = textDatabase.GetIllustrations();
 			}
 		}

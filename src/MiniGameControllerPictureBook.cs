@@ -318,8 +318,8 @@ public class MiniGameControllerPictureBook : MiniGameController
 
         if (textDatabase != null)
         {
-            messageSet = textDatabase.GetMessageCopy(3);
-            audioClips = textDatabase.GetSounds(3);
+            messageSet = textDatabase.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
+            audioClips = textDatabase.GetSounds(TextDatabase.ELEMENT_DIALOGUE);
             imageSet   = textDatabase.GetIllustrations();
         }
 

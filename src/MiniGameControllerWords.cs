@@ -274,13 +274,13 @@ public class MiniGameControllerWords : MiniGameController
 				// Database entry 3 holds the word list. The first string of each message is the
 				// word, and sounds from the same entry are matched by index. Null or empty
 				// messages leave a null word, which SetStageForWord skips.
-				wordMessages = textDatabase.GetMessageCopy(3);
+				wordMessages = textDatabase.GetMessageCopy(TextDatabase.ELEMENT_DIALOGUE);
 				if(wordMessages != null)
 				{
 					totalWords = wordMessages.Length;
 					if(totalWords > 0)
 					{
-						totalWordsSounds = textDatabase.GetSounds(3);
+						totalWordsSounds = textDatabase.GetSounds(TextDatabase.ELEMENT_DIALOGUE);
 						totalWordsList = new string[totalWords];
 						for(int k = 0; k < totalWords; k++)
 						{

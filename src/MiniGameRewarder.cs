@@ -167,11 +167,11 @@ public class MiniGameRewarder : MonoBehaviour
       db = TextDatabase.GetInstance();
       if( db != null)
       {
-        // The message is read from set 0 using this rewarder's id, and index 3 is used for both
-        // the lines and the sounds.
-        db.ReadLineSets( 0, id);
-        lines = db.GetMessageCopy( 3);
-        clips = db.GetSounds( 3);
+        // The message is read by this rewarder's id, and its dialogue element gives both the
+        // lines and the sounds.
+        db.ReadLineSets( TextDatabase.MESSAGE_TYPE_DEFAULT, id);
+        lines = db.GetMessageCopy( TextDatabase.ELEMENT_DIALOGUE);
+        clips = db.GetSounds( TextDatabase.ELEMENT_DIALOGUE);
         textures = db.GetIllustrations();
       }
     
