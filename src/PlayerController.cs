@@ -904,7 +904,7 @@ public class PlayerController : MonoBehaviour
 		Vector3 rayOrigin;
 		float pushStrength;
 		Ray ray = new Ray();
-		bool validHit = false;
+		bool discardHit = false;
 		bool touchedGround = false;
 		Vector3 shiftedRayOrigin = new Vector3(0f, 0f, 0f);
 		float maxRayLength = 0f;
@@ -928,16 +928,16 @@ public class PlayerController : MonoBehaviour
 		ray = new Ray(rayOrigin, Vector3.down);
 		if(Physics.Raycast(ray, out hit, fallTriggerDistance))
 		{
-			validHit = false;
+			discardHit = false;
 			if(hit.collider == null)
 			{
-				validHit = true;
+				discardHit = true;
 			}
 			else
 			{
-				if(hit.collider.isTrigger || hit.collider == ownCollider) validHit = true;
+				if(hit.collider.isTrigger || hit.collider == ownCollider) discardHit = true;
 			}
-			if(validHit)
+			if(discardHit)
 			{
 				maxRayLength = fallTriggerDistance - hit.distance;
 				rayLength = hit.distance;
@@ -956,16 +956,16 @@ public class PlayerController : MonoBehaviour
 					ray.origin = shiftedRayOrigin;
 					if(Physics.Raycast(ray, out hit, maxRayLength))
 					{
-						validHit = false;
+						discardHit = false;
 						if(hit.collider == null)
 						{
-							validHit = true;
+							discardHit = true;
 						}
 						else
 						{
-							if(hit.collider.isTrigger || hit.collider == ownCollider) validHit = true;
+							if(hit.collider.isTrigger || hit.collider == ownCollider) discardHit = true;
 						}
-						if(validHit)
+						if(discardHit)
 						{
 							maxRayLength -= hit.distance;
 							if(maxRayLength <= 0f)
