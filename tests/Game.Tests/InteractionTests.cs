@@ -120,24 +120,6 @@ public class InteractionTests
 		}
 	}
 
-	private static EventController StoryEvent(string name, int id, int startCode, int startId, int endCode, int endId, Action<EventController> configure = null)
-	{
-		return WorldScene.Live(name, o =>
-		{
-			o.tag = "EventController";
-			EventController story = o.GetComponent<EventController>();
-			story.eventId = id;
-			story.allowedWithScene = true;
-			story.subjectIndex = -1;
-			story.startTriggerCode = startCode;
-			story.startTriggerId = startId;
-			story.endTriggerCode = endCode;
-			story.endTriggerId = endId;
-			story.savesState = true;
-			if(configure != null) configure(story);
-		}, typeof(EventController)).GetComponent<EventController>();
-	}
-
 	[Fact]
 	public void StoryEventsRunOnTheirTriggersAndStayFinishedWhenTheSceneComesBack()
 	{
@@ -150,23 +132,23 @@ public class InteractionTests
 				npc = World(interaction => interaction.idSetLockIndex = new int[] { 1 });
 				npc.GetComponent<InteractionController>().ids = new int[] { 10, 20 };
 				// Started once allowed with the scene, finished when the player stands on the ground.
-				greeting = StoryEvent("Greeting", 100, EventController.EVENT_TRIGGER_BEING_ALLOWED, -1, EventController.EVENT_TRIGGER_SUBJECT_ON_GROUND, -1);
+				greeting = WorldScene.StoryEvent("Greeting", 100, EventController.EVENT_TRIGGER_BEING_ALLOWED, -1, EventController.EVENT_TRIGGER_SUBJECT_ON_GROUND, -1);
 				// Started when the player stands on the ground, with its own camera; finished by dialogue 10's closure.
-				opening = StoryEvent("Opening", 101, EventController.EVENT_TRIGGER_SUBJECT_ON_GROUND, -1, EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE, 10, story =>
+				opening = WorldScene.StoryEvent("Opening", 101, EventController.EVENT_TRIGGER_SUBJECT_ON_GROUND, -1, EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE, 10, story =>
 				{
 					story.ownCamera = true;
 					story.camFixedPosition = new Vector3(0f, 20f, 0f);
 					story.camFixedRotationDegrees = new Vector3(90f, 0f, 0f);
 				});
 				// Started by dialogue 10's closure: unlocks the NPC's next ids and sends the player aside; ends at once.
-				unlocking = StoryEvent("Unlocking", 102, EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE, 10, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1, story =>
+				unlocking = WorldScene.StoryEvent("Unlocking", 102, EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE, 10, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1, story =>
 				{
 					story.interactionsToUnlock = new GameObject[] { npc };
 					story.setsTarget = true;
 					story.targetRayOrigin = new Vector3(6f, 10f, 0f);
 				});
 				// Started once allowed with the scene, finished when the player arrives at the NPC.
-				arrival = StoryEvent("Arrival", 103, EventController.EVENT_TRIGGER_BEING_ALLOWED, -1, EventController.EVENT_TRIGGER_POSITION_REACHED, -1);
+				arrival = WorldScene.StoryEvent("Arrival", 103, EventController.EVENT_TRIGGER_BEING_ALLOWED, -1, EventController.EVENT_TRIGGER_POSITION_REACHED, -1);
 			});
 			CameraMovement camera = Camera.main.GetComponent<CameraMovement>();
 			host.Run(0.5f);
@@ -323,9 +305,9 @@ public class InteractionTests
 					Icons(provider);
 					provider.GetComponent<AudioClipProvider>().audioClip = AudioClip.Create("Theme", 20f);
 				}, typeof(LocalInterface), typeof(AudioClipProvider));
-				closed = StoryEvent("Closed", 200, EventController.EVENT_TRIGGER_MINIGAME_CLOSURE, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
-				failed = StoryEvent("Failed", 201, EventController.EVENT_TRIGGER_MINIGAME_FAILURE, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
-				completed = StoryEvent("Completed", 202, EventController.EVENT_TRIGGER_MINIGAME_COMPLETION, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
+				closed = WorldScene.StoryEvent("Closed", 200, EventController.EVENT_TRIGGER_MINIGAME_CLOSURE, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
+				failed = WorldScene.StoryEvent("Failed", 201, EventController.EVENT_TRIGGER_MINIGAME_FAILURE, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
+				completed = WorldScene.StoryEvent("Completed", 202, EventController.EVENT_TRIGGER_MINIGAME_COMPLETION, 30, EventController.EVENT_TRIGGER_BEING_EXECUTED, -1);
 			});
 			AudioSource music = host.scene.gameController.GetMusicController().GetComponent<AudioSource>();
 			Assert.True(host.RunUntil(() => music.volume == GameController.BGM_FULL_VOLUME, 2f));

@@ -169,18 +169,7 @@ null
 	// the close of a dialogue that never comes.
 	private static EventController Event(int eventId, int startTrigger)
 	{
-		return WorldScene.Live("Event" + eventId, item =>
-		{
-			item.tag = "EventController";
-			EventController story = item.GetComponent<EventController>();
-			story.eventId = eventId;
-			story.allowedWithScene = true;
-			story.subjectIndex = -1;
-			story.startTriggerCode = startTrigger;
-			story.startTriggerId = 100;
-			story.endTriggerCode = EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE;
-			story.endTriggerId = 100;
-		}, typeof(EventController)).GetComponent<EventController>();
+		return WorldScene.StoryEvent("Event" + eventId, eventId, startTrigger, 100, EventController.EVENT_TRIGGER_DIALOGUE_CLOSURE, 100, story => story.savesState = false);
 	}
 
 	// A rewarder for game 100 gives its item (unless already owned, as it says) and its message.

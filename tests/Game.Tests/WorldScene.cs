@@ -16,6 +16,26 @@ public static class WorldScene
 		return gameObject;
 	}
 
+	// A story event of the player's, allowed with the scene and saving its state; configure sets
+	// the rest before it comes alive.
+	public static EventController StoryEvent(string name, int id, int startCode, int startId, int endCode, int endId, Action<EventController> configure = null)
+	{
+		return Live(name, o =>
+		{
+			o.tag = "EventController";
+			EventController story = o.GetComponent<EventController>();
+			story.eventId = id;
+			story.allowedWithScene = true;
+			story.subjectIndex = -1;
+			story.startTriggerCode = startCode;
+			story.startTriggerId = startId;
+			story.endTriggerCode = endCode;
+			story.endTriggerId = endId;
+			story.savesState = true;
+			if(configure != null) configure(story);
+		}, typeof(EventController)).GetComponent<EventController>();
+	}
+
 	// A solid box standing on the ground.
 	public static GameObject Box(string name, Vector3 position, Vector3 size)
 	{
