@@ -150,7 +150,6 @@ public class TransformationController : TransportationController
         Vector3 scale = Vector3.zero;
         Collider iconCollider = null;
         Vector3 iconExtents = Vector3.zero;
-        Vector3 iconScale = Vector3.zero;
 
         float agentHalfLength = 0.0f;
         float iconHalfHeight = 0.0f;
@@ -206,7 +205,6 @@ public class TransformationController : TransportationController
                 if (iconCollider != null)
                 {
                     iconExtents = iconCollider.bounds.extents;
-                    iconScale = icon.transform.localScale;
                     iconFullHeight = iconExtents.y;
                 }
 
